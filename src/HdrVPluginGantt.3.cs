@@ -465,6 +465,7 @@ namespace GanttPlugin
 		private void textBox1_TextChanged(object sender, EventArgs e)
 		{
 			if (m_InterfaceEvents != null && m_textFilterEnabled){
+				m_InterfaceEvents.OnFilterTextChanged(tbFindText.Text);
 			}
 		}
 		/// <summary>

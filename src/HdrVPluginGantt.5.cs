@@ -62,6 +62,7 @@ namespace GanttPlugin
 			if (ACalIndex > 0 && ACalIndex < GanttD.CalendarList.Count)
 			{
 				GanttD.CalendarList.RemoveAt(ACalIndex);
+				GanttDMoney.CalendarList.RemoveAt(ACalIndex);
 			}
 		}
 
@@ -305,7 +306,7 @@ namespace GanttPlugin
 		public void SetTaskPercentDone(string AKey, double ANewPercent)
 		{
 			GanttItem item = GetItemByID(GanttD, AKey);
-			GanttItem resItem = GetItemByID(GanttD, AKey);
+			GanttItem resItem = GetItemByID(GanttDMoney, AKey);
 			if (item != null && resItem != null)
 			{
 				if (item is KS.Gantt.TaskItem && resItem is KS.Gantt.TaskItem)

@@ -255,8 +255,8 @@ namespace GanttPlugin
         void GanttD_BeforeDrawRelation(object sender, GanttRelationDrawEventArgs e)
         {
             Pen p = new Pen(Color.Blue, 2);
-            string from = e.Item1.GetProperty("id").ToString();
-            string to = e.Item2.GetProperty("id").ToString();
+            string from = e.Item1.GetProperty("ind").ToString();
+            string to = e.Item2.GetProperty("ind").ToString();
             // The ids are passed as (to, from), in reverse of the drawing order of Item1 and
             // Item2. Swapping them would change which relation type is found.
             int reltype = GetRelationType(to, from);

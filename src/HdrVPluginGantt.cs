@@ -415,9 +415,9 @@ namespace GanttPlugin {
 
         /// <summary>
         /// Only the main chart's tasks match the sender, so money-chart tasks never report from
-        /// here. A dependency carrying a Tag is taken out again at once, and every added dependency
-        /// is passed to the host through DoEditRelation. Both keys are read before RemoveAt, and
-        /// the search stops at the first owning task.
+        /// here. The plug-in's own relations carry a Tag and stay; a dependency added without one
+        /// is taken out again at once and passed to the host through DoEditRelation. Both keys are
+        /// read before RemoveAt, and the search stops at the first owning task.
         /// </summary>
         private void Dependencies_ListChanged(object sender, ListChangedEventArgs e)
         {
@@ -429,9 +429,11 @@ namespace GanttPlugin {
                     {
                         String AFrom = GanttD.Tasks[i].GetProperty("ind").ToString();
                         String ATo = GanttD.Tasks[i].Dependencies[e.NewIndex].Task.GetProperty("ind").ToString();
-                        if (GanttD.Tasks[i].Dependencies[e.NewIndex].Tag != null)
+                        if (GanttD.Tasks[i].Dependencies[e.NewIndex].Tag == null)
+                        {
                             GanttD.Tasks[i].Dependencies.RemoveAt(e.NewIndex);
-                        m_InterfaceEvents.DoEditRelation(AFrom, ATo, true);
+                            m_InterfaceEvents.DoEditRelation(AFrom, ATo, true);
+                        }
                         return;
                     }
                 }

@@ -5,6 +5,7 @@
 namespace GanttPlugin
 {
 	using System;
+	using System.Drawing;
 	using RemObjects.Hydra;
 	using System.Windows.Forms;
 	using KS.Gantt;
@@ -413,6 +414,9 @@ namespace GanttPlugin
 		#region SetSplitterImage
 		public void SetSplitterImage(int AhBitmap, bool Transparent)
 		{
+			Bitmap Lim = (Bitmap)Bitmap.FromHbitmap((IntPtr)AhBitmap);
+			if (Transparent) Lim.MakeTransparent();
+			panelSplitter.BackgroundImage = Lim;
 		}
 		#endregion
 
@@ -618,6 +622,7 @@ namespace GanttPlugin
 		#region GanttDG_KeyDown
 		private void GanttDG_KeyDown(object sender, KeyEventArgs e)
 		{
+			HandleGanttDGKeyDown(GanttDG, GanttD, e);
 		}
 		#endregion
 
@@ -651,6 +656,7 @@ namespace GanttPlugin
 		#region GanttDGMoney_KeyDown
 		private void GanttDGMoney_KeyDown(object sender, KeyEventArgs e)
 		{
+			HandleGanttDGKeyDown(GanttDGMoney, GanttDMoney, e);
 		}
 		#endregion
 
