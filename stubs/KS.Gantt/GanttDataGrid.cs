@@ -479,7 +479,9 @@ namespace KS.Gantt
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             base.OnKeyPress(e);
-            if (!e.Handled && !IsEditing && !char.IsControl(e.KeyChar)) BeginEdit(SelectedRowIndex, SelectedColumnIndex, e.KeyChar.ToString());
+            // A letter with Alt alone is a shortcut, not typing.
+            if (!e.Handled && !IsEditing && !char.IsControl(e.KeyChar) && (ModifierKeys & (Keys.Alt | Keys.Control)) != Keys.Alt)
+                BeginEdit(SelectedRowIndex, SelectedColumnIndex, e.KeyChar.ToString());
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
