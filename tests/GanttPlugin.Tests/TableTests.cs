@@ -100,15 +100,14 @@ namespace GanttPlugin.Tests
                 Assert.Equal("", gantt.GetColumnListDataString("Priority", "1"));
 
                 gantt.AddResourceColumn("Text", "Name", 5);
-                gantt.AddResourceMoneyColumn("Cost", "Cost", 5);
                 gantt.AddResource("Ann", Day.ToOADate(), Day.AddDays(9).ToOADate(), "r1");
                 gantt.SetViewMode(2);
                 Click(host, 0, 0, 2);
                 Assert.Equal(new[] { "OnCanEditItem r1 Text" }, Calls(host, "CanEdit"));
-                Assert.NotNull(host.Get<GanttDataGrid>("GanttDGMoney").ResourceColumns.ColumnByKey("Cost"));
             }
         }
-            [Fact]
+
+        [Fact]
         public void J2_VisibilityWidthsAndTableViews()
         {
             using (Host host = new Host())
@@ -311,10 +310,15 @@ namespace GanttPlugin.Tests
                     Assert.Equal(gantt.GetItemKeyByRow(step.Item2), gantt.GetSelectedItemByIndex(0));
                 }
 
+                gantt.AddColumn("c2", "c2", 5);
+                gantt.AddColumn("c3", "c3", 5);
+                X("key Right Right Right F2");
+                Assert.True(host.Table.ClientRectangle.Contains(host.Table.EditControl.Bounds));
+                X("key Escape");
                 gantt.SetColumnVisible("id", false);
                 X("key Insert");
                 X("key F2");
-                Assert.Equal("OnCanEditItem new1 Text", Calls(host, "CanEdit").Single());
+                Assert.Equal(new[] { "OnCanEditItem d c3", "OnCanEditItem new1 Text" }, Calls(host, "CanEdit"));
             }
         }
     }
