@@ -133,6 +133,7 @@ namespace GanttPlugin
                 case 0:
                     GanttDG.Visible = false;
                     panelSplitter.Visible = false;
+                    GanttD.Visible = true;
                     GanttD.Left = 0;
                     GanttD.Width = panelGantt.Width;
                     break;

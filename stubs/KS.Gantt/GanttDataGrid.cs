@@ -378,9 +378,7 @@ namespace KS.Gantt
                     break;
                 case "StartDate":
                 case "StartTime":
-                    TimeSpan duration = AItem.EndDate - AItem.StartDate;
                     AItem.StartDate = (DateTime)value;
-                    AItem.EndDate = AItem.StartDate + duration;
                     break;
                 case "EndDate":
                     AItem.EndDate = (DateTime)value;

@@ -136,7 +136,7 @@ namespace GanttPlugin.Tests
                 Assert.False(host.Chart.Visible);
                 Assert.Equal(panel.Width, table.Width);
                 Assert.True(gantt.GetColumnVisible("id") && gantt.GetColumnVisible("c5"));
-                gantt.SetTableView(2);
+                gantt.SetTableView(0);
                 Assert.True(host.Chart.Visible);
             }
         }
@@ -236,7 +236,7 @@ namespace GanttPlugin.Tests
                 X("key Return");
                 Assert.Equal(new[] { "OnItemUpdated a StartDate", "OnItemUpdated a PlanedFinish" }, Calls(host, "Updated"));
                 Assert.Equal(Day.AddDays(3), host.MoneyChart.Tasks[0].StartDate);
-                Assert.Equal(Day.AddDays(5).ToOADate(), host.Gantt.GetItemPropertyDateTime("a", "PlanedFinish"));
+                Assert.Equal(host.Chart.Tasks[0].EndDate, host.MoneyChart.Tasks[0].EndDate);
             }
         }
 

@@ -56,7 +56,7 @@ namespace GanttPlugin.Tests
                 host.Gantt.DeleteItem("c1");
                 host.Gantt.DeleteItemByRecordID("REC-C2");
                 Assert.False(host.Gantt.IsItemExists("c1") || host.Gantt.IsItemExists("c2"));
-                Assert.Equal(1, host.MoneyChart.Tasks.Count);
+                Assert.Single(host.MoneyChart.Tasks);
                 Assert.True(host.Gantt.IsGroupWithoutChilds("p"));
                 Assert.Equal(0, host.Gantt.GetGroupsCount());
                 Assert.Equal("x", host.Gantt.GetTaskByIndex(0));
