@@ -203,7 +203,7 @@ namespace KS.Gantt
 
         private int ClampScroll(int AOffset)
         {
-            return Math.Max(Math.Min(0, Height - HeaderManager.Height - TotalHeight()), Math.Min(0, AOffset));
+            return Math.Max(Math.Min(0, Height - TotalHeight()), Math.Min(0, AOffset));
         }
 
         private void RowsMoved()
@@ -226,9 +226,10 @@ namespace KS.Gantt
 
         public int MaxRowIndex { get { return mRows.Count - 1; } }
 
+        /// <summary>The height of the whole chart: the header and all rows.</summary>
         public int TotalHeight()
         {
-            return mRows.Count * RowHeight;
+            return HeaderManager.Height + mRows.Count * RowHeight;
         }
 
         public GanttItem ItemByRowIndex(int ARowIndex)
