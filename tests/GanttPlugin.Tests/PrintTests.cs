@@ -50,9 +50,11 @@ namespace GanttPlugin.Tests
                 host.Chart.ScrollOffsetY = -48;
                 DateTime start = host.Chart.StartDate, end = host.Chart.EndDate;
 
-                // Pages without numbers: a page that printed nothing would equal another.
-                Assert.Equal(2, Print(host, true, false, false).Distinct().Count());
-                Assert.Equal(4, Print(host, true, true, false).Distinct().Count());
+                // Pages without numbers, so that a page that printed nothing would equal another.
+                string[] chart = Print(host, true, false, false), both = Print(host, true, true, false);
+                Assert.Equal(4, both.Length);
+                Assert.Equal(4, both.Distinct().Count());
+                Assert.Equal(chart, both.Take(2));
 
                 Assert.Equal(start, host.Chart.StartDate);
                 Assert.Equal(end, host.Chart.EndDate);
