@@ -55,7 +55,8 @@ namespace KS.Gantt
         private DateTime mStartDate = DateTime.Today.AddDays(-7), mEndDate = DateTime.Today.AddDays(21);
         private ViewModes mViewMode;
         private bool mShowWeeks;
-        private readonly ToolTip mToolTip = new ToolTip();
+        // The chart sits in a host's window, which need not be the active form.
+        private readonly ToolTip mToolTip = new ToolTip { ShowAlways = true };
         private GanttItem mTipItem, mDragItem;
         private bool mDragResize, mDragging;
         private Point mDragStart;
