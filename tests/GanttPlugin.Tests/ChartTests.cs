@@ -163,6 +163,22 @@ namespace GanttPlugin.Tests
         }
 
         [Fact]
+        public void J13_SetItemFocusScrollsTheChartToTheItem()
+        {
+            using (Host host = new Host())
+            {
+                for (int i = 0; i < 40; i++) host.AddTask("t" + i, Day, Day.AddDays(1));
+                Gantt chart = host.Chart;
+                host.Gantt.SetItemFocus("t39");
+                Host.Paint(chart);
+                Assert.Equal(chart.Height - chart.HeaderManager.Height - chart.TotalHeight(), chart.ScrollOffsetY);
+                Assert.InRange(chart.Tasks[39].Bounds.Bottom, chart.HeaderManager.Height, chart.Height);
+                host.Gantt.SetItemFocus("t1");
+                Assert.Equal(-chart.RowHeight, chart.ScrollOffsetY);
+            }
+        }
+
+        [Fact]
         public void J15_DraggingABarMovesItBothChartsAndTellsTheHost()
         {
             using (Host host = new Host())
