@@ -171,7 +171,7 @@ namespace GanttPlugin.Tests
                 Gantt chart = host.Chart;
                 host.Gantt.SetItemFocus("t39");
                 Host.Paint(chart);
-                Assert.Equal(chart.Height - chart.HeaderManager.Height - chart.TotalHeight(), chart.ScrollOffsetY);
+                Assert.Equal(chart.Height - chart.TotalHeight(), chart.ScrollOffsetY);
                 Assert.InRange(chart.Tasks[39].Bounds.Bottom, chart.HeaderManager.Height, chart.Height);
                 host.Gantt.SetItemFocus("t1");
                 Assert.Equal(-chart.RowHeight, chart.ScrollOffsetY);
