@@ -494,11 +494,17 @@ namespace KS.Gantt
 
         public new void DrawToBitmap(Bitmap ABitmap, Rectangle ATargetBounds)
         {
+            PaintInto(ABitmap, ATargetBounds, Size, OnPaint);
+        }
+
+        /// <summary>Paints a control of the given size into a bitmap through its own paint method.</summary>
+        internal static void PaintInto(Bitmap ABitmap, Rectangle ATargetBounds, Size ASize, Action<PaintEventArgs> APaint)
+        {
             using (Graphics g = Graphics.FromImage(ABitmap))
             {
                 g.SetClip(ATargetBounds);
                 g.TranslateTransform(ATargetBounds.X, ATargetBounds.Y);
-                OnPaint(new PaintEventArgs(g, new Rectangle(Point.Empty, Size)));
+                APaint(new PaintEventArgs(g, new Rectangle(Point.Empty, ASize)));
             }
         }
 

@@ -398,12 +398,7 @@ namespace KS.Gantt
 
         public new void DrawToBitmap(Bitmap ABitmap, Rectangle ATargetBounds)
         {
-            using (Graphics g = Graphics.FromImage(ABitmap))
-            {
-                g.SetClip(ATargetBounds);
-                g.TranslateTransform(ATargetBounds.X, ATargetBounds.Y);
-                OnPaint(new PaintEventArgs(g, new Rectangle(Point.Empty, Size)));
-            }
+            Gantt.PaintInto(ABitmap, ATargetBounds, Size, OnPaint);
         }
 
         protected override void OnPaint(PaintEventArgs e)
