@@ -207,7 +207,8 @@ namespace KS.Gantt
             return Math.Max(Math.Min(0, Height - TotalHeight()), Math.Min(0, AOffset));
         }
 
-        private void RowsMoved()
+        /// <summary>Repaints the chart and its linked table.</summary>
+        internal void RowsMoved()
         {
             Invalidate();
             if (RowsChanged != null) RowsChanged(this, EventArgs.Empty);

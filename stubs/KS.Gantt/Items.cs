@@ -29,10 +29,11 @@ namespace KS.Gantt
         public string Text
         {
             get { return mText; }
-            set { mText = value; Changed(); }
+            set { mText = value; Repaint(); }
         }
 
-        internal virtual void Changed() { }
+        /// <summary>Called when what is shown changes but not the rows.</summary>
+        internal virtual void Repaint() { }
     }
 
     /// <summary>Text plus any number of properties kept under string keys.</summary>
@@ -49,7 +50,7 @@ namespace KS.Gantt
         public void SetProperty(string AKey, object AValue)
         {
             mProperties[AKey] = AValue;
-            Changed();
+            Repaint();
         }
 
         public string GetPropertiesXML()
@@ -78,7 +79,7 @@ namespace KS.Gantt
                     ? DateTime.Parse(property.InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
                     : Convert.ChangeType(property.InnerText, type, CultureInfo.InvariantCulture);
             }
-            Changed();
+            Repaint();
         }
     }
 
@@ -109,13 +110,13 @@ namespace KS.Gantt
         public virtual DateTime StartDate
         {
             get { return mStartDate; }
-            set { mStartDate = value; Changed(); }
+            set { mStartDate = value; Repaint(); }
         }
 
         public virtual DateTime EndDate
         {
             get { return mEndDate; }
-            set { mEndDate = value; Changed(); }
+            set { mEndDate = value; Repaint(); }
         }
 
         public bool Visible
@@ -134,9 +135,15 @@ namespace KS.Gantt
             }
         }
 
-        internal override void Changed()
+        /// <summary>Called when the rows may change.</summary>
+        internal void Changed()
         {
             if (Owner != null) Owner.ItemsChanged();
+        }
+
+        internal override void Repaint()
+        {
+            if (Owner != null) Owner.RowsMoved();
         }
 
         internal int Level
@@ -158,7 +165,7 @@ namespace KS.Gantt
         public TaskItem()
         {
             Dependencies = new TaskRelationCollection();
-            Dependencies.ListChanged += delegate { Changed(); };
+            Dependencies.ListChanged += delegate { Repaint(); };
             Resources = new List<ResourceRelation>();
         }
 
@@ -175,13 +182,13 @@ namespace KS.Gantt
         public double PercentDone
         {
             get { return mPercentDone; }
-            set { mPercentDone = value; Changed(); }
+            set { mPercentDone = value; Repaint(); }
         }
 
         public bool IsMilestone
         {
             get { return mIsMilestone; }
-            set { mIsMilestone = value; Changed(); }
+            set { mIsMilestone = value; Repaint(); }
         }
 
         public override GanttItemType ItemType
