@@ -416,7 +416,8 @@ namespace GanttPlugin {
         /// <summary>
         /// Only the main chart's tasks match the sender, so money-chart tasks never report from
         /// here. The plug-in's own relations carry a Tag and stay; a dependency added without one
-        /// is taken out again at once and passed to the host through DoEditRelation. Both keys are
+        /// is taken out again at once and passed to the host through DoEditRelation. The owning
+        /// task is the relation's "to" side and the listed task its "from" side. Both keys are
         /// read before RemoveAt, and the search stops at the first owning task.
         /// </summary>
         private void Dependencies_ListChanged(object sender, ListChangedEventArgs e)
@@ -427,8 +428,8 @@ namespace GanttPlugin {
                 {
                     if (sender.Equals(GanttD.Tasks[i].Dependencies))
                     {
-                        String AFrom = GanttD.Tasks[i].GetProperty("ind").ToString();
-                        String ATo = GanttD.Tasks[i].Dependencies[e.NewIndex].Task.GetProperty("ind").ToString();
+                        String ATo = GanttD.Tasks[i].GetProperty("ind").ToString();
+                        String AFrom = GanttD.Tasks[i].Dependencies[e.NewIndex].Task.GetProperty("ind").ToString();
                         if (GanttD.Tasks[i].Dependencies[e.NewIndex].Tag == null)
                         {
                             GanttD.Tasks[i].Dependencies.RemoveAt(e.NewIndex);

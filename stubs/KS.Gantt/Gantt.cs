@@ -1,6 +1,6 @@
 // Part of the stand-in for the chart control library KS.Gantt (see Items.cs): the chart control. It keeps
 // the items, lays them out in rows, maps dates to x, paints a plain header, bars and relation lines, and
-// lets the mouse select, move and resize bars.
+// lets the mouse select, move and resize bars and, with Shift, draw a relation from one bar to another.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -36,9 +36,7 @@ namespace KS.Gantt
         public event ItemSelectedEventHandler ItemSelected;
         public event SelectionChangedEventHandler SelectionChanged;
         public event ItemTooltipEventHandler ItemTooltip;
-#pragma warning disable 67
         public event DeletingItemEventHandler DeletingItem;
-#pragma warning restore 67
         public event AfterDrawItemEventHandler AfterDrawItem;
         public event BeforeDrawRelationEventHandler BeforeDrawRelation;
         public event BeforeMovingItemsEventHandler BeforeMovingItems;
@@ -58,6 +56,7 @@ namespace KS.Gantt
         // The chart sits in a host's window, which need not be the active form.
         private readonly ToolTip mToolTip = new ToolTip { ShowAlways = true };
         private GanttItem mTipItem, mDragItem;
+        private TaskItem mLinkItem;
         private bool mDragResize, mDragging;
         private Point mDragStart;
         private Dictionary<GanttItem, DateTime[]> mDragOrigin;
@@ -276,6 +275,14 @@ namespace KS.Gantt
         internal Calendar FindCalendar(string AKey)
         {
             return AKey == null ? null : CalendarList.FirstOrDefault(c => c.Key == AKey);
+        }
+
+        /// <summary>Asks DeletingItem before an item leaves Tasks or Groups; false when a handler cancels.</summary>
+        internal bool Deleting(GanttItem AItem)
+        {
+            GanttItemCancelEventArgs args = new GanttItemCancelEventArgs(AItem);
+            if (DeletingItem != null) DeletingItem(this, args);
+            return !args.Cancel;
         }
 
         /// <summary>Takes an item out of the chart: out of its parent, the selection, the relations and assignments.</summary>
@@ -712,7 +719,10 @@ namespace KS.Gantt
                         item.Selected = false;
                         if (SelectionChanged != null) SelectionChanged(this);
                     }
-                    if (item.Selected && (item is TaskItem))
+                    // A drag with Shift held draws a relation from this bar to the bar it ends on.
+                    if ((ModifierKeys & Keys.Shift) != 0 && (item is TaskItem))
+                        mLinkItem = (TaskItem)item;
+                    else if (item.Selected && (item is TaskItem))
                     {
                         mDragItem = item;
                         mDragResize = item.ItemType != GanttItemType.Milestone && e.X >= BarBounds(item, item.RowIndex).Right - 4;
@@ -766,18 +776,19 @@ namespace KS.Gantt
         protected override void OnMouseUp(MouseEventArgs e)
         {
             bool dragged = mDragging;
+            TaskItem link = mLinkItem;
             mDragging = false;
             mDragItem = null;
-            if (dragged)
+            mLinkItem = null;
+            GanttItem item = ItemAt(e.Location);
+            if (link != null && (item is TaskItem) && item != link)
+                ((TaskItem)item).Dependencies.Add(new TaskRelation(link) { TaskRelationMode = TaskRelationModes.Cascading });
+            else if (dragged)
             {
                 EventHandler handler = mDragResize ? ItemsResized : ItemsMoved;
                 if (handler != null) handler(this, EventArgs.Empty);
             }
-            else
-            {
-                GanttItem item = ItemAt(e.Location);
-                if (item != null && ItemClick != null) ItemClick(this, new GanttItemMouseEventArgs(item, e));
-            }
+            else if (item != null && ItemClick != null) ItemClick(this, new GanttItemMouseEventArgs(item, e));
             base.OnMouseUp(e);
         }
 

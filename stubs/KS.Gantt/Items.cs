@@ -306,7 +306,8 @@ namespace KS.Gantt
         public override GanttItemType ItemType { get { return GanttItemType.Resource; } }
         public ResourceTypes ResourceType { get; set; }
         public List<SkillItem> Skills { get; private set; }
-        public string Role { get; set; }
+        /// <summary>Kept as the property "Role", so it reads back and shows in a "Role" column.</summary>
+        public string Role { get { return (string)GetProperty("Role"); } set { SetProperty("Role", value); } }
         public string CalendarKey { get; set; }
         public double CostPerHour { get; set; }
         public bool IsExpanded { get { return mExpanded; } }
@@ -377,6 +378,7 @@ namespace KS.Gantt
         protected override void RemoveItem(int index)
         {
             T item = this[index];
+            if (!mOwner.Deleting(item)) return;
             base.RemoveItem(index);
             mOwner.Detach(item);
         }

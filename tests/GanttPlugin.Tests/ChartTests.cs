@@ -74,6 +74,32 @@ namespace GanttPlugin.Tests
         }
 
         [Fact]
+        public void J5_AShiftDragFromBarToBarAsksTheHostForTheRelationInDrawingOrder()
+        {
+            using (Host host = new Host())
+            {
+                host.AddTask("a", Day, Day.AddDays(2));
+                host.AddTask("b", Day.AddDays(4), Day.AddDays(6));
+                host.Gantt.SetGanttMaxMinDateRange();
+                Host.Paint(host.Chart);
+                Rectangle a = host.Chart.Tasks[0].Bounds, b = host.Chart.Tasks[1].Bounds;
+                Point from = host.Chart.PointToScreen(new Point(a.X + 10, a.Y + 8)), to = host.Chart.PointToScreen(new Point(b.X + 10, b.Y + 8));
+                TableTests.X("windowfocus --sync " + host.Form.Handle);
+                TableTests.X($"mousemove {from.X} {from.Y} keydown shift mousedown 1 mousemove {to.X} {to.Y} mouseup 1 keyup shift");
+
+                string[] asked = WaitFor(host, "DoEditRelation");
+                Assert.Equal(new[] { "DoEditRelation a b True" }, asked);
+                Assert.Equal(0, host.Gantt.GetRelationTaskCount("b") + host.Gantt.GetRelationTaskCount("a"));
+                string[] keys = asked[0].Split(' ');
+                host.Gantt.CreateRelation(keys[1], keys[2], 3);
+                string predecessor; int type; bool soft;
+                Assert.Equal(1, host.Gantt.GetRelationTaskCount("b"));
+                Assert.True(host.Gantt.GetRelationTaskParamsByIndex("b", 0, out predecessor, out type, out soft));
+                Assert.Equal("a", predecessor);
+            }
+        }
+
+        [Fact]
         public void J7_BarsShowTheDonePartMilestonesTheSelectionAndTheOfficer()
         {
             using (Host host = new Host())

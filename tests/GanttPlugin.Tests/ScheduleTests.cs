@@ -71,6 +71,8 @@ namespace GanttPlugin.Tests
                 g.AssignTask("r2", "b", 1);
                 g.SetResourcePropertyText("r2", "Resource", "Boris");
                 Assert.Equal("Boris", g.GetResourceName("r2"));
+                g.SetResourcePropertyText("r2", "Role", "lead");
+                Assert.Equal("lead", g.GetResourcePropertyText("r2", "Role"));
                 Assert.Equal(2, g.GetAssignedTaskCount("r1"));
                 Assert.Equal("b", g.GetResourceTaskByIndex("r1", 1));
 
@@ -231,7 +233,7 @@ namespace GanttPlugin.Tests
                 host.Gantt.CreateRelation("a", "b", 3);
 
                 Task(host.Chart, "b").Dependencies.Add(new TaskRelation(Task(host.Chart, "c")));
-                Assert.Equal(new[] { "DoEditRelation b c True" }, host.Events.Calls.Where(e => e.StartsWith("DoEditRelation")));
+                Assert.Equal(new[] { "DoEditRelation c b True" }, host.Events.Calls.Where(e => e.StartsWith("DoEditRelation")));
                 Assert.Equal(1, host.Gantt.GetRelationTaskCount("b"));
                 Assert.Equal(3, host.Gantt.GetRelationType("a", "b"));
             }

@@ -15,7 +15,7 @@ namespace GanttPlugin.Tests
         static readonly DateTime Day = new DateTime(2026, 3, 2);
 
         /// <summary>Real keyboard and mouse input through the X server, as a user gives it.</summary>
-        static void X(string AArgs)
+        internal static void X(string AArgs)
         {
             Process.Start(new ProcessStartInfo("xdotool", AArgs) { UseShellExecute = false }).WaitForExit();
             for (int i = 0; i < 10; i++)

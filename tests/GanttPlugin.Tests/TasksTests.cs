@@ -53,7 +53,9 @@ namespace GanttPlugin.Tests
                 host.Gantt.MoveToNewParent("x", "");
                 Assert.Equal("", host.Gantt.GetItemParentKey("x"));
 
+                host.Events.Calls.Clear();
                 host.Gantt.DeleteItem("c1");
+                Assert.Equal(new[] { "OnItemDeleted c1" }, host.Events.Calls);
                 host.Gantt.DeleteItemByRecordID("REC-C2");
                 Assert.False(host.Gantt.IsItemExists("c1") || host.Gantt.IsItemExists("c2"));
                 Assert.Single(host.MoneyChart.Tasks);
