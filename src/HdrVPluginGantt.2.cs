@@ -186,6 +186,8 @@ namespace GanttPlugin
                 {
                      LItem.SetProperty(APropertyKey, date);
                      LItemMoney.SetProperty(APropertyKey, date);
+                     LItem.SetProperty("FactEndTime", date);
+                     LItemMoney.SetProperty("FactEndTime", date);
                      LItem.EndDate = GetActualItemEndDateTime(LItem);
                      LItemMoney.EndDate = GetActualItemEndDateTime(LItem);
                 }
@@ -573,7 +575,7 @@ namespace GanttPlugin
         {
             GanttItem LItem = GetItemByID(GanttD, AKey);
             GanttItem LItemMoney = GetItemByID(GanttDMoney, AKey);
-            if (LItem != null)
+            if ((LItem != null) && (LItemMoney != null))
             {
                 // The fore and back colours both take ABackColor. Colours are Win32 COLORREF
                 // values, so the byte order is BGR, e.g. 0x0000FF is red.

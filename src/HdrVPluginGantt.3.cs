@@ -448,10 +448,10 @@ namespace GanttPlugin
 							ti.TaskType = TaskItem.TaskTypes.FixedDurationWork;
 							break;
 						case 2:
-							ti.TaskType = TaskItem.TaskTypes.FixedUnitsWork;
+							ti.TaskType = TaskItem.TaskTypes.FixedDuration;
 							break;
 						case 3:
-							ti.TaskType = TaskItem.TaskTypes.FixedDuration;
+							ti.TaskType = TaskItem.TaskTypes.FixedUnitsWork;
 							break;
 						// Unknown codes fall back to FixedWork, the same as 0.
 						default:

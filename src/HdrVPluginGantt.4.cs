@@ -219,8 +219,9 @@ namespace GanttPlugin
 				if (item is TaskItem)
 				{
 					TaskItem task = item as TaskItem;
-					// The task's own StartFinish links are tried first. The scan over every task's
-					// FinishStart links runs only if none of them yields an ind.
+					// The task's own StartFinish links are tried first. The scan over the other tasks'
+					// FinishStart links to this task, which yields the linking task, runs only if
+					// none of them yields an ind.
 					if (task.Dependencies.Count > 0)
 						foreach (TaskRelation relation in task.Dependencies)
 						{
@@ -235,9 +236,9 @@ namespace GanttPlugin
 							foreach (TaskRelation relation in ftask.Dependencies)
 							{
 								if (relation.TaskRelationType == TaskRelationTypes.FinishStart)
-									if (relation.Task != null)
-										if (relation.Task.GetProperty("ind") != null)
-											return relation.Task.GetProperty("ind") as string;
+									if (relation.Task == task)
+										if (ftask.GetProperty("ind") != null)
+											return ftask.GetProperty("ind") as string;
 							}
 				}
 			}
@@ -265,9 +266,9 @@ namespace GanttPlugin
 							foreach (TaskRelation relation in ftask.Dependencies)
 							{
 								if (relation.TaskRelationType == TaskRelationTypes.StartFinish)
-									if (relation.Task != null)
-										if (relation.Task.GetProperty("ind") != null)
-											return relation.Task.GetProperty("ind") as string;
+									if (relation.Task == task)
+										if (ftask.GetProperty("ind") != null)
+											return ftask.GetProperty("ind") as string;
 							}
 				}
 			}

@@ -400,7 +400,7 @@ namespace GanttPlugin
             // Only a single calendar-month step counts here. Dec 1 to Jan 1 has a month difference
             // of -11, so it falls through to later checks.
             if (((AEnd.Month - AStart.Month) == 1) && ((AEnd - AStart).TotalDays <= 31) && ((AEnd - AStart).TotalDays > 28)) return 2;
-            if (((AEnd - AStart).TotalDays > 55) && ((AEnd - AStart).TotalDays < 70)) return 3;
+            if (((AEnd - AStart).TotalDays > 85) && ((AEnd - AStart).TotalDays < 95)) return 3;
             if ((AStart.Month - AEnd.Month > 0)) return 6;
             if ((AEnd.Year - AStart.Year > 1)) return 5;
             if (((AEnd.Year - AStart.Year == 1)) && (((AEnd - AStart).TotalDays > 363))) return 4;

@@ -396,13 +396,13 @@ namespace GanttPlugin {
                     GroupItem group = parent as GroupItem;
                     // Layout is suspended around the structural change and resumed with
                     // ResumeItemLayout.
-                    AGanttD.SuspendLayout();
+                    AGanttD.SuspendItemLayout();
                     group.AddChild(nitem);
                     AGanttD.ResumeItemLayout();
                 }
                 else
                 {
-                    AGanttD.SuspendLayout();
+                    AGanttD.SuspendItemLayout();
                     // A task cannot hold children, so it is first replaced by a group with the
                     // same text and properties, and the new task goes under that group.
                     GroupItem group = ConvertActionToGroup(AGanttD, parent as TaskItem);
@@ -604,6 +604,7 @@ namespace GanttPlugin {
                             {
                                 SourceItem = GetItemByID(GanttD, AKey);
                                 DestItem = GetItemByID(GanttDMoney, AKey);
+                                if (DestItem != null)
                                 if (AColumnKey.Equals("Text", StringComparison.Ordinal))
                                     ((BaseItemText)DestItem).Text = ((BaseItemText)SourceItem).Text;
                                 else

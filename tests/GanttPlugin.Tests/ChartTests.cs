@@ -146,8 +146,8 @@ namespace GanttPlugin.Tests
                 }
                 Assert.Equal("a", host.Gantt.GetItemKeyByRow(0));
 
-                int[] codes = { 0, 1, 2, 4 };
-                DateTime[] ends = { Day.AddDays(1), Day.AddDays(7), Day.AddMonths(1), Day.AddYears(1) };
+                int[] codes = { 0, 1, 2, 3, 4 };
+                DateTime[] ends = { Day.AddDays(1), Day.AddDays(7), Day.AddMonths(1), Day.AddMonths(3), Day.AddYears(1) };
                 for (int i = 0; i < codes.Length; i++)
                 {
                     Host.Paint(host.Chart);

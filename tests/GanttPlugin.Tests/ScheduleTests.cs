@@ -51,7 +51,12 @@ namespace GanttPlugin.Tests
                 string from; int type; bool soft;
                 Assert.True(g.GetRelationTaskParamsByIndex("b", 0, out from, out type, out soft));
                 Assert.Equal(Tuple.Create("a", 3, false), Tuple.Create(from, type, soft));
-                Assert.Equal("a", g.GetTaskPrev("b"));
+                // A task's own links give the linked task, other tasks' links to it the linking task, other links nothing.
+                Add(host, "c", 0, 2);
+                Add(host, "d", 3, 4);
+                g.CreateRelation("c", "d", 1);
+                Assert.Equal(new[] { "a", "b", "c", "" }, new[] { g.GetTaskNext("b"), g.GetTaskPrev("a"), g.GetTaskPrev("d"), g.GetTaskNext("a") });
+                Assert.Equal(new[] { "d", "" }, new[] { g.GetTaskNext("c"), g.GetTaskPrev("c") });
                 Assert.Same(Task(host.MoneyChart, "a"), Task(host.MoneyChart, "b").Dependencies.Single().Task);
             }
         }

@@ -237,6 +237,13 @@ namespace GanttPlugin.Tests
                 Assert.Equal(new[] { "OnItemUpdated a StartDate", "OnItemUpdated a PlanedFinish" }, Calls(host, "Updated"));
                 Assert.Equal(Day.AddDays(3), host.MoneyChart.Tasks[0].StartDate);
                 Assert.Equal(host.Chart.Tasks[0].EndDate, host.MoneyChart.Tasks[0].EndDate);
+
+                // A row missing from the cost chart is still edited and reported.
+                host.MoneyChart.Tasks.Remove(host.MoneyChart.Tasks[2]);
+                Click(host, 2, 1, 2);
+                X("type x");
+                X("key Return");
+                Assert.Equal(new[] { "OnItemUpdated c Text" }, Calls(host, "Updated"));
             }
         }
 

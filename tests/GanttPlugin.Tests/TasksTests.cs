@@ -62,6 +62,13 @@ namespace GanttPlugin.Tests
                 Assert.True(host.Gantt.IsGroupWithoutChilds("p"));
                 Assert.Equal(0, host.Gantt.GetGroupsCount());
                 Assert.Equal("x", host.Gantt.GetTaskByIndex(0));
+
+                // Putting a task under another leaves the chart free to lay itself out.
+                bool laidOut = false;
+                host.Chart.Layout += delegate { laidOut = true; };
+                host.AddTask("y", Day, Day.AddDays(1), "x");
+                host.Chart.PerformLayout();
+                Assert.True(laidOut);
             }
         }
 
@@ -92,6 +99,18 @@ namespace GanttPlugin.Tests
 
                 gantt.SetItemPropertyDateTime("a", "FactEndTime", Day.AddDays(5).ToOADate());
                 Assert.Equal(Day.AddDays(5).ToOADate(), gantt.GetItemPropertyDateTime("a", "PlanedFinish"));
+                gantt.SetItemPropertyDateTime("a", "FactEndDate", Day.AddDays(6).ToOADate());
+                Assert.Equal(Day.AddDays(6), host.MoneyChart.Tasks[0].EndDate);
+
+                gantt.SetTaskType("a", 2);
+                Assert.Equal(TaskItem.TaskTypes.FixedDuration, host.MoneyChart.Tasks[0].TaskType);
+                gantt.SetTaskType("a", 3);
+                Assert.Equal(TaskItem.TaskTypes.FixedUnitsWork, host.Chart.Tasks[0].TaskType);
+
+                // A key missing from the cost chart is left alone.
+                host.AddTask("w", Day, Day.AddDays(1));
+                host.MoneyChart.Tasks.Remove(host.MoneyChart.Tasks[1]);
+                gantt.SetItemStyle("w", 0xFF, 0, 1);
 
                 gantt.SetPriority("a", 4);
                 gantt.SetTaskStatus("a", 3);
