@@ -205,7 +205,7 @@ namespace GanttPlugin
 			GanttItem item = GetItemByID(this.GanttD, AKey);
 			if (item != null)
 			{
-				if (item.ParentItem != null)
+				if (item.ParentItem != null && item.ParentItem.GetProperty("ind") != null)
 					return item.ParentItem.GetProperty("ind").ToString();
 			}
 			return "";

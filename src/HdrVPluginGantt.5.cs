@@ -393,7 +393,7 @@ namespace GanttPlugin
 						resBitmap = new Bitmap(APrintArea.Width + GanttDG.TaskIndent, Gantt.HeaderManager.Height);
 						GanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
 						Rectangle rec = new Rectangle(GanttDG.TaskIndent + (GanttDG.ScrollOffsetX - m_XNextDGPage), 0, resBitmap.Width - GanttDG.TaskIndent - (GanttDG.ScrollOffsetX - m_XNextDGPage), resBitmap.Height);
-						return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
+						using (resBitmap) return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
 					}
 					else
 					{
@@ -436,7 +436,7 @@ namespace GanttPlugin
 				resBitmap = new Bitmap(APrintArea.Width, Math.Min(APrintArea.Height + Gantt.HeaderManager.Height, m_TotalHeight + Gantt.HeaderManager.Height));
 				Gantt.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
 				rec = new Rectangle(0, Gantt.HeaderManager.Height + (Gantt.ScrollOffsetY - m_YNextDGPage), resBitmap.Width, resBitmap.Height - Gantt.HeaderManager.Height - (Gantt.ScrollOffsetY - m_YNextDGPage));
-				return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
+				using (resBitmap) return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
 			}
 			else
 			{
@@ -455,7 +455,7 @@ namespace GanttPlugin
 					// horizontal distance already printed, so the next page starts where the
 					// previous one ended.
 					rec = new Rectangle(GanttDG.TaskIndent + (GanttDG.ScrollOffsetX - m_XNextDGPage), Gantt.HeaderManager.Height + delta, resBitmap.Width - GanttDG.TaskIndent - (GanttDG.ScrollOffsetX - m_XNextDGPage), resBitmap.Height - Gantt.HeaderManager.Height - delta);
-					return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
+					using (resBitmap) return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
 				}
 				else
 				{
@@ -466,7 +466,7 @@ namespace GanttPlugin
 					else resBitmap = new Bitmap(APrintArea.Width, Math.Min(APrintArea.Height + Gantt.HeaderManager.Height, m_TotalHeight + Gantt.HeaderManager.Height));
 					GanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
 					rec2 = new Rectangle(0, Gantt.HeaderManager.Height + delta, resBitmap.Width, resBitmap.Height - Gantt.HeaderManager.Height - delta);
-					return resBitmap.Clone(rec2, System.Drawing.Imaging.PixelFormat.Undefined);
+					using (resBitmap) return resBitmap.Clone(rec2, System.Drawing.Imaging.PixelFormat.Undefined);
 				}
 			}
 		}
@@ -772,6 +772,7 @@ namespace GanttPlugin
 					e.Graphics.DrawImage(headerPArea, new Rectangle(printArea.X, printArea.Y, headerPArea.Width * m_PrintParams.Scale / 100, headerPArea.Height * m_PrintParams.Scale / 100), new Rectangle(0, 0, headerPArea.Width, headerPArea.Height), GraphicsUnit.Pixel);
 				printArea.Y += headerPArea.Height * m_PrintParams.Scale / 100;
 				printArea.Height -= headerPArea.Height * m_PrintParams.Scale / 100;
+				headerPArea.Dispose();
 			}
 
 			printBitmap = GetPrintMainArea(ACurrentPageIndex, printArea);
@@ -783,6 +784,7 @@ namespace GanttPlugin
 				// The unscaled bitmap size becomes the scroll step for NextGanttPage.
 				m_PrintedAreaHeight = printBitmap.Height;
 				m_PrintedAreaWidth = printBitmap.Width;
+				printBitmap.Dispose();
 
 				return NextGanttPage(ACurrentPageIndex, GetPrintArea(marginBounds));
 			}

@@ -32,6 +32,7 @@ namespace GanttPlugin
             // the old picture while the charts are resized and scrolled for printing.
             Bitmap bmp = new Bitmap(panelGantt.Width, panelGantt.Height);
             panelGantt.DrawToBitmap(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height));
+            if (pbGanttPicture.BackgroundImage != null) pbGanttPicture.BackgroundImage.Dispose();
             pbGanttPicture.BackgroundImage = bmp;
             pbGanttPicture.Visible = true;
             pbGanttPicture.BringToFront();
@@ -399,7 +400,7 @@ namespace GanttPlugin
             if (((AEnd - AStart).TotalDays > 6) && ((AEnd - AStart).TotalDays < 8)) return 1;
             // Only a single calendar-month step counts here. Dec 1 to Jan 1 has a month difference
             // of -11, so it falls through to later checks.
-            if (((AEnd.Month - AStart.Month) == 1) && ((AEnd - AStart).TotalDays <= 31) && ((AEnd - AStart).TotalDays > 28)) return 2;
+            if (((AEnd.Month - AStart.Month) == 1) && ((AEnd - AStart).TotalDays <= 31) && ((AEnd - AStart).TotalDays >= 28)) return 2;
             if (((AEnd - AStart).TotalDays > 85) && ((AEnd - AStart).TotalDays < 95)) return 3;
             if ((AStart.Month - AEnd.Month > 0)) return 6;
             if ((AEnd.Year - AStart.Year > 1)) return 5;

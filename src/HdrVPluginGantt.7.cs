@@ -105,7 +105,7 @@ namespace GanttPlugin
                 string OfficerName = e.Item.GetProperty("OfficerName").ToString();
                 if (OfficerName != "[без назначения]")
                 {
-                    e.Graphics.DrawString(OfficerName, new Font("Verdana", 8), new SolidBrush(Color.Black), new Point(e.Item.Bounds.Right + textdelta, e.Item.Bounds.Y));                    
+                    using (Font font = new Font("Verdana", 8)) e.Graphics.DrawString(OfficerName, font, Brushes.Black, new Point(e.Item.Bounds.Right + textdelta, e.Item.Bounds.Y));
                 }
                 e.Item.FormatStyle.BackgroundStyle.Color = Color.Transparent;
                 e.Item.FormatStyle.BorderStyle.Color = Color.Transparent;
@@ -119,7 +119,7 @@ namespace GanttPlugin
                 string OfficerName = e.Item.GetProperty("OfficerName").ToString();
                 if (OfficerName != "[без назначения]")
                 {
-                    e.Graphics.DrawString(OfficerName, new Font("Verdana", 8), new SolidBrush(Color.Black), new Point(e.Item.Bounds.Right, e.Item.Bounds.Y));
+                    using (Font font = new Font("Verdana", 8)) e.Graphics.DrawString(OfficerName, font, Brushes.Black, new Point(e.Item.Bounds.Right, e.Item.Bounds.Y));
                 }
             }
         }
@@ -145,6 +145,7 @@ namespace GanttPlugin
                     GanttD.Refresh();
                     GanttD.Visible = false;
                     panelSplitter.Visible = false;
+                    GanttDG.Visible = true;
                     GanttDG.Width = panelGantt.Width;
                     SetLongColumnList();
                     break;

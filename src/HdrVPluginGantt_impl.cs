@@ -459,7 +459,7 @@ namespace GanttPlugin
 				dataColumns = AGanttDG.ResourceColumns;
 
 			// A column index that is out of range falls back to the first column.
-			if (ci < 0 || ci > AGanttDG.TaskColumns.Count)
+			if (ci < 0 || ci >= dataColumns.Count)
 			{
 				ci = 0;
 			}

@@ -185,6 +185,14 @@ namespace GanttPlugin.Tests
                 host.Gantt.SetSplitterPosition(5000);
                 Assert.Equal(panel.Width - 100 - splitter.Width, host.Gantt.GetSplitterPosition());
                 Assert.Equal(splitter.Right, host.Chart.Left);
+
+                // February of a common year is a month too.
+                host.AddTask("f", new DateTime(2027, 2, 1), new DateTime(2027, 2, 3));
+                host.Gantt.SelectItemDG("f");
+                host.Events.Calls.Clear();
+                host.Gantt.SetTimeInterval(2);
+                Host.Paint(host.Chart);
+                Assert.Equal(new[] { "OnDateTimeIntervalChanged 2" }, host.Events.Calls);
             }
         }
 

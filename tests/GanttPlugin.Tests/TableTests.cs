@@ -138,6 +138,8 @@ namespace GanttPlugin.Tests
                 Assert.True(gantt.GetColumnVisible("id") && gantt.GetColumnVisible("c5"));
                 gantt.SetTableView(0);
                 Assert.True(host.Chart.Visible);
+                gantt.SetTableView(1);
+                Assert.True(table.Visible);
             }
         }
 

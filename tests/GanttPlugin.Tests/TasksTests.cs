@@ -69,6 +69,10 @@ namespace GanttPlugin.Tests
                 host.AddTask("y", Day, Day.AddDays(1), "x");
                 host.Chart.PerformLayout();
                 Assert.True(laidOut);
+
+                // A parent that carries no key reads as none.
+                host.Chart.AddGroup("bare").AddChild(host.Chart.Tasks[0]);
+                Assert.Equal("", host.Gantt.GetItemParentKey("y"));
             }
         }
 
