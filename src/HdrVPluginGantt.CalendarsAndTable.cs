@@ -755,15 +755,7 @@ namespace GanttPlugin
 		{
 			if (m_InterfaceEvents != null && e.Item != null)
 			{
-				string val = "";
-				if (GanttDMoney.ViewMode == Gantt.ViewModes.pmGantt)
-				{
-					val = m_EditColumn;
-				}
-				else
-				{
-					val = m_EditColumn;
-				}
+				string val = m_EditColumn;
 				if (e.Item.GetProperty("ind") != null)
 				{
 					if (GanttDGMoney.EditControl == null)
@@ -784,15 +776,7 @@ namespace GanttPlugin
 		{
 			if (m_InterfaceEvents != null && e.Item != null)
 			{
-				string val = "";
-				if (GanttDMoney.ViewMode == Gantt.ViewModes.pmGantt)
-				{
-					val = m_EditColumn;
-				}
-				else
-				{
-					val = m_EditColumn;
-				}
+				string val = m_EditColumn;
 				if (e.Item.GetProperty("ind") != null)
 				{
 					// The cost chart is brought in step before the host is notified, so the host

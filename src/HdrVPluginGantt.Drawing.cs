@@ -570,8 +570,7 @@ namespace GanttPlugin
             if ((item != null) && (item is TaskItem))
             {
                 (item as TaskItem).IsMilestone = AIsMileStone;
-                var v = AIsMileStone;
-                (item as TaskItem).SetProperty("IsMilestone", v);
+                (item as TaskItem).SetProperty("IsMilestone", AIsMileStone);
             }
         }
 
@@ -616,9 +615,7 @@ namespace GanttPlugin
 
         string GanttD_ItemTooltip(object sender, GanttItemEventArgs e)
         {
-            string result;
-            result = e.Item.Text + "\n" + e.Item.StartDate.ToShortDateString() + " - " + e.Item.EndDate.ToShortDateString();
-            return result;
+            return e.Item.Text + "\n" + e.Item.StartDate.ToShortDateString() + " - " + e.Item.EndDate.ToShortDateString();
 
         }
 

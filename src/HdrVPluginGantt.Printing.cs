@@ -223,13 +223,6 @@ namespace GanttPlugin
 
 		public void PrintGanttPreview()
 		{
-			Gantt Gantt = null;
-			if (GanttDMoney.Visible)
-				Gantt = GanttDMoney;
-			else
-			{
-				Gantt = GanttD;
-			}
 			// Preview always covers all pages; the flags mark a fresh preview run.
 			m_FirstPrint = true;
 			m_PreviewOpened = true;
@@ -480,10 +473,7 @@ namespace GanttPlugin
 		{
 			Gantt Gantt = null;
 			GanttDataGrid GanttDG = null;
-			int X;
 			DateTime startDate, endDate;
-			double d;
-			DateTime endSDiagr;
 			if (GanttDMoney.Visible)
 			{
 				Gantt = GanttDMoney;
@@ -496,7 +486,6 @@ namespace GanttPlugin
 			}
 			if (ACurrentPageIndex == 0)
 			{
-				X = GanttDG.ScrollOffsetX;
 				m_DGPrinting = false;
 				Gantt.Width = APrintArea.Width;
 				GanttDG.Width = APrintArea.Width + GanttDG.TaskIndent;
@@ -524,12 +513,6 @@ namespace GanttPlugin
 						Gantt.StartDate = startDate;
 						endDate = new DateTime(m_PrintParams.EndDateRange.Year, m_PrintParams.EndDateRange.Month, m_PrintParams.EndDateRange.Day);
 						Gantt.EndDate = endDate;
-						// d scales the range end by width/(width-100). At a width of 1100 this is
-						// 1.1, so a 10-day range maps to an 11-day span, leaving room on the
-						// right. The result endSDiagr is computed but not applied.
-						d = (double)Gantt.Width / (double)(Gantt.Width - 100);
-						endSDiagr = new DateTime();
-						endSDiagr = DateTime.FromOADate(startDate.ToOADate() + (endDate.ToOADate() - startDate.ToOADate()) * d);
 						m_OnePage = false;
 					}
 				}

@@ -51,10 +51,7 @@ namespace GanttPlugin
             {
                 if (LItem.GetProperty(APropertyKey) != null)
                 {
-                    if ( LItem.GetProperty(APropertyKey) != null )
-                    {
-                        if ((bool)(LItem.GetProperty(APropertyKey))) return true;
-                    }
+                    if ((bool)(LItem.GetProperty(APropertyKey))) return true;
                 }
             }
             return false;

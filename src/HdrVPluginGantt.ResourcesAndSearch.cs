@@ -911,15 +911,7 @@ namespace GanttPlugin
 			
 			if (m_InterfaceEvents != null && e.Item != null)
 			{
-				ColumnKey = "";
-                if (GanttD.ViewMode == Gantt.ViewModes.TaskView)
-				{
-					ColumnKey = m_EditColumn;
-				}
-				else
-				{
-					ColumnKey = m_EditColumn;
-				}
+				ColumnKey = m_EditColumn;
                 if (e.Item.GetProperty("ind") != null)
 				{
 					if (GanttDG.EditControl == null)

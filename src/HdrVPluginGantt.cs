@@ -624,11 +624,7 @@ namespace GanttPlugin {
             if (m_InterfaceEvents != null)
                 if (e.Item != null)
                 {
-                    AKey = "";
-                    if (GanttD.ViewMode == Gantt.ViewModes.GanttChart)
-                        AKey = m_EditColumn;
-                    else
-                        AKey = m_EditColumn;
+                    AKey = m_EditColumn;
                     // The grid's EndDate column is known to the host as PlanedFinish.
                     if (AKey == "EndDate")
                         AKey = "PlanedFinish";
@@ -710,10 +706,8 @@ namespace GanttPlugin {
             if (SourceItem != null && APropertyKey != null && DestItem != null)
             {
                 // The same value is written to both charts.
-                Boolean AValueSource = AValue;
-                Boolean AValueDest = AValue;
-                ((BaseItemTextProperties)SourceItem).SetProperty(APropertyKey, AValueSource);
-                ((BaseItemTextProperties)DestItem).SetProperty(APropertyKey, AValueDest);
+                ((BaseItemTextProperties)SourceItem).SetProperty(APropertyKey, AValue);
+                ((BaseItemTextProperties)DestItem).SetProperty(APropertyKey, AValue);
             }
         }
 
