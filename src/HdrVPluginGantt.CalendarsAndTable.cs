@@ -453,7 +453,7 @@ namespace GanttPlugin
 				visibleRowCount = (AGanttD.Height - AGanttD.HeaderManager.Height) / AGanttD.RowHeight;
 
 			// Which column set applies depends on whether the chart shows tasks or resources.
-			if (AGanttD.ViewMode == Gantt.ViewModes.pmGantt)
+			if (AGanttD.ViewMode == Gantt.ViewModes.TaskView)
 				dataColumns = AGanttDG.TaskColumns;
 			else
 				dataColumns = AGanttDG.ResourceColumns;
@@ -673,7 +673,7 @@ namespace GanttPlugin
 			{
 				if (GanttDMoney.SelectedItems[i] != null)
 				{
-					if (GanttDMoney.SelectedItems[i].GetProperty("ind") != null && GanttDMoney.SelectedItems[i].ItemType == GanttItemType.pmTask)
+					if (GanttDMoney.SelectedItems[i].GetProperty("ind") != null && GanttDMoney.SelectedItems[i].ItemType == GanttItemType.Task)
 					{
 						ganttItem = GetItemByID(GanttD, GanttDMoney.SelectedItems[i].GetProperty("ind").ToString());
 						if (ganttItem != null)

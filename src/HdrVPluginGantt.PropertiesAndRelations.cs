@@ -778,15 +778,15 @@ namespace GanttPlugin
         }
 
         /// <summary>
-        /// Returns 1 for the planned schedule and 2 for the actual schedule. 3 means the work chart
-        /// is hidden, and 0 means any other view mode.
+        /// Returns 1 for the task view and 2 for the resource view, the codes SetViewMode takes. 3
+        /// means the work chart is hidden.
         /// </summary>
         public int GetViewMode()
         {
             if (GanttD.Visible)
             {
-                if (GanttD.ViewMode == Gantt.ViewModes.PlannedSchedule) return 1;
-                if (GanttD.ViewMode == Gantt.ViewModes.FactSchedule) return 2;
+                if (GanttD.ViewMode == Gantt.ViewModes.TaskView) return 1;
+                if (GanttD.ViewMode == Gantt.ViewModes.ResourceView) return 2;
             }
             else return 3;
             return 0;

@@ -585,7 +585,7 @@ namespace GanttPlugin {
             // milestone, -1 anything else.
             switch (AItem.ItemType)
             {
-                case GanttItemType.AdHoc: return 0;
+                case GanttItemType.Task: return 0;
                 case GanttItemType.Group: return 1;
                 case GanttItemType.Milestone: return 2;
                 default: return -1;

@@ -16,7 +16,7 @@ namespace KS.Gantt
 {
     public class Gantt : UserControl, ISupportInitialize
     {
-        public enum ViewModes { TaskView = 0, GanttChart = 0, pmGantt = 0, PlannedSchedule = 0, ResourceView = 1, FactSchedule = 1 }
+        public enum ViewModes { TaskView, ResourceView }
         public enum ZoomLevels { Minutes }
         public enum ResourceViewFilters { ShowAll }
         public enum ItemTextDisplayModes { Left }

@@ -14,7 +14,7 @@ using KS.Gantt.Calendars;
 
 namespace KS.Gantt
 {
-    public enum GanttItemType { Task = 0, AdHoc = 0, pmTask = 0, Group = 1, Milestone = 2, Resource = 3 }
+    public enum GanttItemType { Task, Group, Milestone, Resource }
     public enum DateRules { Free }
     public enum Granularities { Year }
     public enum GanttEditTypes { None, Edit, Date, Time, DateTime, TimeSpan, List, CheckBox }
