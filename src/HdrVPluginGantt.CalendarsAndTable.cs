@@ -38,7 +38,7 @@ namespace GanttPlugin
 				if (ganttItem is TaskItem)
 				{
 					if ((ganttItem as TaskItem).Calendar != null)
-						return ((BaseItemText)(ganttItem as TaskItem).Calendar).Text;
+						return (ganttItem as TaskItem).Calendar.Text;
 				}
 			}
 			return "";
@@ -220,7 +220,7 @@ namespace GanttPlugin
 			if (resourse != null)
 			{
 				if (resourse.Calendar != null)
-					return ((BaseItemText)resourse.Calendar).Text;
+					return resourse.Calendar.Text;
 			}
 			return "";
 		}
@@ -414,7 +414,7 @@ namespace GanttPlugin
 		#region SetSplitterImage
 		public void SetSplitterImage(int AhBitmap, bool Transparent)
 		{
-			Bitmap Lim = (Bitmap)Bitmap.FromHbitmap((IntPtr)AhBitmap);
+			Bitmap Lim = Bitmap.FromHbitmap((IntPtr)AhBitmap);
 			if (Transparent) Lim.MakeTransparent();
 			panelSplitter.BackgroundImage = Lim;
 		}

@@ -19,7 +19,7 @@ namespace GanttPlugin
 		public string GetItemKeyByRow(int ARow)
 		{
 			if (!((ARow < 0) || (ARow > GanttD.MaxRowIndex)))
-				return ((BaseItemTextProperties)GanttD.ItemByRowIndex(ARow)).GetProperty("ind").ToString();
+				return GanttD.ItemByRowIndex(ARow).GetProperty("ind").ToString();
 			else return "";  
 		}
 		#endregion

@@ -348,7 +348,7 @@ namespace GanttPlugin
 			// The comparison is ordinal and case-sensitive. The first match wins, and -1 means no
 			// match.
 			for (int i = 0; i < GanttD.CalendarList.Count; i++)
-				if (GanttD.CalendarList[i].Text.ToString().Equals(ACalendarText, StringComparison.Ordinal))
+				if (GanttD.CalendarList[i].Text.Equals(ACalendarText, StringComparison.Ordinal))
 				{
 					return i;
 				}

@@ -284,9 +284,9 @@ namespace GanttPlugin
 			GanttItem item = GetItemByID(GanttD, AKey);
 			if (item != null)
 			{
-				if (item is KS.Gantt.TaskItem)
+				if (item is TaskItem)
 				{
-					return (item as KS.Gantt.TaskItem).PercentDone;
+					return (item as TaskItem).PercentDone;
 				}
 			}
 			return 0;
@@ -302,10 +302,10 @@ namespace GanttPlugin
 			GanttItem resItem = GetItemByID(GanttDMoney, AKey);
 			if (item != null && resItem != null)
 			{
-				if (item is KS.Gantt.TaskItem && resItem is KS.Gantt.TaskItem)
+				if (item is TaskItem && resItem is TaskItem)
 				{
-					(item as KS.Gantt.TaskItem).PercentDone = ANewPercent / 100;
-					(resItem as KS.Gantt.TaskItem).PercentDone = ANewPercent / 100;
+					(item as TaskItem).PercentDone = ANewPercent / 100;
+					(resItem as TaskItem).PercentDone = ANewPercent / 100;
 				}
 			}
 		}

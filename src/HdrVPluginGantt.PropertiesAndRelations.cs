@@ -312,7 +312,7 @@ namespace GanttPlugin
         /// </summary>
         public int AddImage(int AhBitmap, bool Transparent)
         {
-            Bitmap Lim = (Bitmap)Bitmap.FromHbitmap((IntPtr)AhBitmap);
+            Bitmap Lim = Bitmap.FromHbitmap((IntPtr)AhBitmap);
             // MakeTransparent without arguments uses the bitmap's default transparent colour.
             if (Transparent) Lim.MakeTransparent();
             imList.Images.Add(Lim);

@@ -617,7 +617,7 @@ namespace GanttPlugin
 				for (int i = 0; i < taskKeysForShow.Count; i++)
 				{
 					GanttItem tmp = GetItemByID(GanttD, taskKeysForShow[i]);
-                    if (tmp != null) ((TaskItem)tmp).Visible = true;
+                    if (tmp != null) tmp.Visible = true;
 				}
 				
                 // The key to open is the first matching task, otherwise the first remembered

@@ -288,9 +288,9 @@ namespace GanttPlugin {
                 {
                     for (i = 0; i < AGanttD.Tasks.Count; i++)
                     {
-                        if (((BaseItemTextProperties)AGanttD.Tasks[i]).GetProperty("ind") != null)
+                        if (AGanttD.Tasks[i].GetProperty("ind") != null)
                         {
-                            if (((BaseItemTextProperties)AGanttD.Tasks[i]).GetProperty("ind").ToString().Equals(AItemID, StringComparison.Ordinal))
+                            if (AGanttD.Tasks[i].GetProperty("ind").ToString().Equals(AItemID, StringComparison.Ordinal))
                             {
                                 return AGanttD.Tasks[i];
                             }
@@ -298,9 +298,9 @@ namespace GanttPlugin {
                     }
                     for (i = 0; i < AGanttD.Groups.Count; i++)
                     {
-                        if (((BaseItemTextProperties)AGanttD.Groups[i]).GetProperty("ind") != null)
+                        if (AGanttD.Groups[i].GetProperty("ind") != null)
                         {
-                            if (((BaseItemTextProperties)AGanttD.Groups[i]).GetProperty("ind").ToString().Equals(AItemID, StringComparison.Ordinal))
+                            if (AGanttD.Groups[i].GetProperty("ind").ToString().Equals(AItemID, StringComparison.Ordinal))
                             {
                                 return AGanttD.Groups[i];
                             }
@@ -315,7 +315,7 @@ namespace GanttPlugin {
         {
             if (ATask.ParentItem != null)
             {
-                if (((BaseItemText)ATask.ParentItem).Text.Equals(ATask.Text, StringComparison.Ordinal))
+                if (ATask.ParentItem.Text.Equals(ATask.Text, StringComparison.Ordinal))
                     return ATask.ParentItem;
             }
             return null;
@@ -330,7 +330,7 @@ namespace GanttPlugin {
             {
                 for (i = 0; i < gi.ChildCount; i++)
                 {
-                    if (((BaseItemText)gi.ChildItems[i]).Text.Equals(STR_GROUPOFCHILDS, StringComparison.Ordinal))
+                    if (gi.ChildItems[i].Text.Equals(STR_GROUPOFCHILDS, StringComparison.Ordinal))
                         return (GroupItem)gi.ChildItems[i];
                 }
             }
@@ -343,7 +343,7 @@ namespace GanttPlugin {
             {
                 if (Task.ParentItem != null)
                 {
-                    if (((BaseItemText)Task.ParentItem).Text.Equals(((BaseItemText)Task).Text, StringComparison.Ordinal))
+                    if (Task.ParentItem.Text.Equals(Task.Text, StringComparison.Ordinal))
                     {
                         return true;
                     }
@@ -354,12 +354,12 @@ namespace GanttPlugin {
 
         private GroupItem ConvertActionToGroup(Gantt AGanttD, TaskItem ATask)
         {
-            var group = AGanttD.AddGroup(((BaseItemText)ATask).Text);
+            var group = AGanttD.AddGroup(ATask.Text);
             if (ATask.ParentItem != null)
             {
                 ATask.ParentItem.AddChild(group);
             }
-            ((BaseItemTextProperties)group).SetPropertiesXML(((BaseItemTextProperties)ATask).GetPropertiesXML());
+            group.SetPropertiesXML(ATask.GetPropertiesXML());
             group.ImageIndex = 1;
             AGanttD.Tasks.Remove(ATask);
             return group;
@@ -606,7 +606,7 @@ namespace GanttPlugin {
                                 DestItem = GetItemByID(GanttDMoney, AKey);
                                 if (DestItem != null)
                                 if (AColumnKey.Equals("Text", StringComparison.Ordinal))
-                                    ((BaseItemText)DestItem).Text = ((BaseItemText)SourceItem).Text;
+                                    DestItem.Text = SourceItem.Text;
                                 else
                                 if (AColumnKey.Equals("StartDate", StringComparison.Ordinal) || AColumnKey.Equals("StartTime", StringComparison.Ordinal))
                                     DestItem.StartDate = SourceItem.StartDate;
@@ -614,7 +614,7 @@ namespace GanttPlugin {
                                 if (AColumnKey.Equals("PlanedFinish", StringComparison.Ordinal) || AColumnKey.Equals("PlanedFinishTime", StringComparison.Ordinal))
                                     DestItem.EndDate = SourceItem.EndDate;
                                 else
-                                    ((BaseItemTextProperties)DestItem).SetProperty(AColumnKey, ((BaseItemTextProperties)SourceItem).GetProperty(AColumnKey));
+                                    DestItem.SetProperty(AColumnKey, SourceItem.GetProperty(AColumnKey));
                             }
         }
 
@@ -629,17 +629,17 @@ namespace GanttPlugin {
                     if (AKey == "EndDate")
                         AKey = "PlanedFinish";
                     // Items without an "ind" key are neither synchronised nor reported.
-                    if (((BaseItemTextProperties)e.Item).GetProperty("ind") != null)
+                    if (e.Item.GetProperty("ind") != null)
                     {
                         // The money chart is updated before the host is told, so the host sees
                         // both charts already in step.
-                        SynchronizeMoneyDiagram(((BaseItemTextProperties)e.Item).GetProperty("ind").ToString(), GetGanttItemType(e.Item), AKey);
-                        m_InterfaceEvents.OnItemUpdated(((BaseItemTextProperties)e.Item).GetProperty("ind").ToString(),
+                        SynchronizeMoneyDiagram(e.Item.GetProperty("ind").ToString(), GetGanttItemType(e.Item), AKey);
+                        m_InterfaceEvents.OnItemUpdated(e.Item.GetProperty("ind").ToString(),
                             GetGanttItemType(e.Item), AKey);
                         // A start edit is also reported as a PlanedFinish change, because moving
                         // the start can move the finish.
                         if ((AKey == "StartDate") || (AKey == "StartTime"))
-                            m_InterfaceEvents.OnItemUpdated(((BaseItemTextProperties)e.Item).GetProperty("ind").ToString(), GetGanttItemType(e.Item), "PlanedFinish");
+                            m_InterfaceEvents.OnItemUpdated(e.Item.GetProperty("ind").ToString(), GetGanttItemType(e.Item), "PlanedFinish");
                     }
                 }
         }
@@ -655,10 +655,10 @@ namespace GanttPlugin {
                 if (APropertyKey.Equals("Text", StringComparison.Ordinal))
                 {
                     if (AText == null)
-                        ((BaseItemText)SourceItem).Text = "";
+                        SourceItem.Text = "";
                     else
-                        ((BaseItemText)SourceItem).Text = AText;
-                    ((BaseItemText)DestItem).Text = ((BaseItemText)SourceItem).Text;
+                        SourceItem.Text = AText;
+                    DestItem.Text = SourceItem.Text;
                 }
                 else
                     if (APropertyKey.Equals("PercentDone", StringComparison.Ordinal))
@@ -689,13 +689,13 @@ namespace GanttPlugin {
                         else
                             if (AText == null)
                             {
-                                ((BaseItemTextProperties)SourceItem).SetProperty(APropertyKey, "");
-                                ((BaseItemTextProperties)DestItem).SetProperty(APropertyKey, "");
+                                SourceItem.SetProperty(APropertyKey, "");
+                                DestItem.SetProperty(APropertyKey, "");
                             }
                             else
                             {
-                                ((BaseItemTextProperties)SourceItem).SetProperty(APropertyKey, AText);
-                                ((BaseItemTextProperties)DestItem).SetProperty(APropertyKey, AText);
+                                SourceItem.SetProperty(APropertyKey, AText);
+                                DestItem.SetProperty(APropertyKey, AText);
                             }
         }
 
@@ -706,8 +706,8 @@ namespace GanttPlugin {
             if (SourceItem != null && APropertyKey != null && DestItem != null)
             {
                 // The same value is written to both charts.
-                ((BaseItemTextProperties)SourceItem).SetProperty(APropertyKey, AValue);
-                ((BaseItemTextProperties)DestItem).SetProperty(APropertyKey, AValue);
+                SourceItem.SetProperty(APropertyKey, AValue);
+                DestItem.SetProperty(APropertyKey, AValue);
             }
         }
 
