@@ -118,16 +118,16 @@ namespace GanttPlugin
 		/// </summary>
 		public void RefreshResource(string AKey)
 		{
-			ResourceItem resourse = null;
+			ResourceItem resource = null;
 			if (GanttDMoney.Visible)
 			{
-				resourse = GetResourceByID(GanttDMoney, AKey);
+				resource = GetResourceByID(GanttDMoney, AKey);
 			}
 			else
 			{
-				resourse = GetResourceByID(GanttD, AKey);
+				resource = GetResourceByID(GanttD, AKey);
 			}
-			RefreshResource(resourse);
+			RefreshResource(resource);
 		}
 		private void RefreshResource(ResourceItem AResource)
 		{
@@ -154,8 +154,8 @@ namespace GanttPlugin
 		{
 			// This only changes the schedule chart's resource. The cost chart has its own method
 			// below.
-			ResourceItem resourse = GetResourceByID(GanttD, AResourceKey);
-			if (resourse != null)
+			ResourceItem resource = GetResourceByID(GanttD, AResourceKey);
+			if (resource != null)
 			{
 				const string PROP_NAME = "Calendar";
 				int idx = -1;
@@ -170,11 +170,11 @@ namespace GanttPlugin
 
 				if (idx != -1 && idx < GanttD.CalendarList.Count && idx < GanttDMoney.CalendarList.Count)
 				{
-					resourse.CalendarKey = GanttD.CalendarList[idx].Key;
+					resource.CalendarKey = GanttD.CalendarList[idx].Key;
 					// The index is stored as text under "Calendar", next to the key, just as it is
 					// for tasks.
-					resourse.SetProperty(PROP_NAME, idx.ToString());
-					RefreshResource(resourse);
+					resource.SetProperty(PROP_NAME, idx.ToString());
+					RefreshResource(resource);
 				}
 			}
 		}
@@ -183,8 +183,8 @@ namespace GanttPlugin
 		#region SetResourceCalendarColumnValue
 		public void SetResourceCalendarColumnValueMoney(string AResourceKey, string ACalendarName)
 		{
-			ResourceItem resourse = GetResourceByID(GanttDMoney, AResourceKey);
-			if (resourse != null)
+			ResourceItem resource = GetResourceByID(GanttDMoney, AResourceKey);
+			if (resource != null)
 			{
 				const string PROP_NAME = "Calendar";
 				int idx = -1;
@@ -201,9 +201,9 @@ namespace GanttPlugin
 
 				if (idx != -1 && idx < GanttDMoney.CalendarList.Count && idx < GanttDMoney.CalendarList.Count)
 				{
-					resourse.CalendarKey = GanttDMoney.CalendarList[idx].Key;
-					resourse.SetProperty(PROP_NAME, idx.ToString());
-					RefreshResource(resourse);
+					resource.CalendarKey = GanttDMoney.CalendarList[idx].Key;
+					resource.SetProperty(PROP_NAME, idx.ToString());
+					RefreshResource(resource);
 				}
 			}
 		}
@@ -216,11 +216,11 @@ namespace GanttPlugin
 		/// </summary>
 		public string GetResourceCalendarG(Gantt AGanttD, string AResourceKey)
 		{
-			ResourceItem resourse = GetResourceByID(AGanttD, AResourceKey);
-			if (resourse != null)
+			ResourceItem resource = GetResourceByID(AGanttD, AResourceKey);
+			if (resource != null)
 			{
-				if (resourse.Calendar != null)
-					return resourse.Calendar.Text;
+				if (resource.Calendar != null)
+					return resource.Calendar.Text;
 			}
 			return "";
 		}
@@ -246,12 +246,12 @@ namespace GanttPlugin
 		/// </summary>
 		public void SetResourceCalendarG(Gantt AGanttD, string AResourceKey, int ACalIndex)
 		{
-			ResourceItem resourse = GetResourceByID(AGanttD, AResourceKey);
-			if (resourse != null)
+			ResourceItem resource = GetResourceByID(AGanttD, AResourceKey);
+			if (resource != null)
 			{
 				if (ACalIndex >= 0 && ACalIndex < AGanttD.CalendarList.Count)
 				{
-					resourse.CalendarKey = AGanttD.CalendarList[ACalIndex].Key;
+					resource.CalendarKey = AGanttD.CalendarList[ACalIndex].Key;
 				}
 			}
 		}
@@ -794,10 +794,10 @@ namespace GanttPlugin
 		/// </summary>
 		public void SetResourceCostPerHourG(Gantt AGanttD, string AResourceKey, double ACostPerHour)
 		{
-			ResourceItem resourse = GetResourceByID(AGanttD, AResourceKey);
-			if (resourse != null)
+			ResourceItem resource = GetResourceByID(AGanttD, AResourceKey);
+			if (resource != null)
 			{
-				resourse.CostPerHour = ACostPerHour;
+				resource.CostPerHour = ACostPerHour;
 			}
 		}
 		#endregion

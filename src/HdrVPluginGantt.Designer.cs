@@ -34,9 +34,9 @@ namespace GanttPlugin
 		private void tmrEditRelation_Tick(object sender, EventArgs e)
 		{
 			tmrEditRelation.Enabled = false;
-			m_InterfaceEvents.DoEditRelation(AEditRelationFromAct, AEditRelationToAct, false);
-			AEditRelationFromAct = "";
-			AEditRelationToAct = "";
+			m_InterfaceEvents.DoEditRelation(m_EditRelationFromAct, m_EditRelationToAct, false);
+			m_EditRelationFromAct = "";
+			m_EditRelationToAct = "";
 		}
 		#endregion
 		
@@ -252,7 +252,7 @@ namespace GanttPlugin
 			this.tbFindText.TabIndex = 1;
 			this.tbFindText.Text = "Поиск";
 			this.tbFindText.WordWrap = false;
-			this.tbFindText.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
+			this.tbFindText.TextChanged += new System.EventHandler(this.tbFindText_TextChanged);
 			this.tbFindText.Enter += new System.EventHandler(this.tbFindText_Enter);
 			this.tbFindText.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tbFindText_KeyDown);
 			this.tbFindText.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.tbFindText_KeyPress);
@@ -414,7 +414,7 @@ namespace GanttPlugin
 			this.GanttPrintPreviewDialog.Name = "GanttprintPreviewDialog";
 			this.GanttPrintPreviewDialog.ShowIcon = false;
 			this.GanttPrintPreviewDialog.Visible = false;
-            this.GanttPrintPreviewDialog.Load += new System.EventHandler(this.GantPtrintPreviewDialog_Load);
+            this.GanttPrintPreviewDialog.Load += new System.EventHandler(this.GanttPrintPreviewDialog_Load);
 			// 
 			// pageganttSetupDialog
 			// 

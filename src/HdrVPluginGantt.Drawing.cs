@@ -555,8 +555,8 @@ namespace GanttPlugin
             {
                 MDbClick.X = 0;
                 MDbClick.Y = 0;
-                AEditRelationFromAct = from;
-                AEditRelationToAct = to;
+                m_EditRelationFromAct = from;
+                m_EditRelationToAct = to;
                 tmrEditRelation.Enabled = true;
 
             }

@@ -320,12 +320,12 @@ namespace GanttPlugin
 					}
 			}
 			if (item == null)
-				foreach (GroupItem ltask in AGantt.Groups)
+				foreach (GroupItem lgroup in AGantt.Groups)
 				{
-					if (ltask.GetProperty("recordid") != null)
-						if ((ltask.GetProperty("recordid") as string).Equals(ARecordID, StringComparison.OrdinalIgnoreCase))
+					if (lgroup.GetProperty("recordid") != null)
+						if ((lgroup.GetProperty("recordid") as string).Equals(ARecordID, StringComparison.OrdinalIgnoreCase))
 						{
-							item = ltask;
+							item = lgroup;
 							break;
 						}
 				}
@@ -465,8 +465,8 @@ namespace GanttPlugin
 						// With 2 spans, AHourItem 5 adds the new span at index 2.
 						if (AHourItem >= AGanttD.CalendarList[ACalIndex].WorkingDays.WorkingHours(GetDayOfWeekFromInt(ADayOfWeek)).Count)
 						{
-							WorkingHour AHour = new WorkingHour(AStartHour, AEndHour);
-							AGanttD.CalendarList[ACalIndex].WorkingDays.WorkingHours(GetDayOfWeekFromInt(ADayOfWeek)).Add(AHour);
+							WorkingHour hour = new WorkingHour(AStartHour, AEndHour);
+							AGanttD.CalendarList[ACalIndex].WorkingDays.WorkingHours(GetDayOfWeekFromInt(ADayOfWeek)).Add(hour);
 							return true;
 						}
 						else
@@ -486,8 +486,8 @@ namespace GanttPlugin
 					{
 						if (AHourItem >= AGanttD.DefaultCalendar.WorkingDays.WorkingHours(GetDayOfWeekFromInt(ADayOfWeek)).Count)
 						{
-							WorkingHour AHour = new WorkingHour(AStartHour, AEndHour);
-							AGanttD.DefaultCalendar.WorkingDays.WorkingHours(GetDayOfWeekFromInt(ADayOfWeek)).Add(AHour);
+							WorkingHour hour = new WorkingHour(AStartHour, AEndHour);
+							AGanttD.DefaultCalendar.WorkingDays.WorkingHours(GetDayOfWeekFromInt(ADayOfWeek)).Add(hour);
 							return true;
 						}
 						else

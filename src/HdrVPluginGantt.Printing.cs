@@ -105,7 +105,7 @@ namespace GanttPlugin
 		}
 
 		/// <summary>
-		/// Sets the search box text without triggering the filter. m_TextFilterEnabled is cleared
+		/// Sets the search box text without triggering the filter. m_textFilterEnabled is cleared
 		/// around the assignment. Black text means the user typed it, gray means a placeholder.
 		/// </summary>
 		public void SetGrayTextFinder(string AGrayText)
@@ -337,7 +337,7 @@ namespace GanttPlugin
 			GanttD.Focus();
 		}
 
-		private void GantPtrintPreviewDialog_Load(object sender, EventArgs e)
+		private void GanttPrintPreviewDialog_Load(object sender, EventArgs e)
 		{
 
 		}
@@ -356,42 +356,42 @@ namespace GanttPlugin
 		/// </summary>
 		private Bitmap GetPrintHeaderArea(int ACurrentPageIndex, Rectangle APrintArea)
 		{
-			Gantt Gantt = null;
-			GanttDataGrid GanttDG = null;
+			Gantt ThisGantt = null;
+			GanttDataGrid ThisGanttDG = null;
 			Bitmap resBitmap;
 			if (GanttDMoney.Visible)
 			{
-				Gantt = GanttDMoney;
-				GanttDG = GanttDGMoney;
+				ThisGantt = GanttDMoney;
+				ThisGanttDG = GanttDGMoney;
 			}
 			else
 			{
-				Gantt = GanttD;
-				GanttDG = this.GanttDG;
+				ThisGantt = GanttD;
+				ThisGanttDG = GanttDG;
 			}
-			if (m_PrintParams.EverywhereHeaders || Gantt.ScrollOffsetY == 0)
+			if (m_PrintParams.EverywhereHeaders || ThisGantt.ScrollOffsetY == 0)
 			{
 				resBitmap = null;
 				if (!m_DGPrinting)
 				{
-					resBitmap = new Bitmap(APrintArea.Width, Gantt.HeaderManager.Height);
-					Gantt.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
+					resBitmap = new Bitmap(APrintArea.Width, ThisGantt.HeaderManager.Height);
+					ThisGantt.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
 				}
 				else
 				{
-					if (GanttDG.ScrollOffsetX != 0)
+					if (ThisGanttDG.ScrollOffsetX != 0)
 					{
 						// Widened by TaskIndent and then cropped, so the header columns line up
 						// with the body crop in GetPrintMainArea.
-						resBitmap = new Bitmap(APrintArea.Width + GanttDG.TaskIndent, Gantt.HeaderManager.Height);
-						GanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
-						Rectangle rec = new Rectangle(GanttDG.TaskIndent + (GanttDG.ScrollOffsetX - m_XNextDGPage), 0, resBitmap.Width - GanttDG.TaskIndent - (GanttDG.ScrollOffsetX - m_XNextDGPage), resBitmap.Height);
+						resBitmap = new Bitmap(APrintArea.Width + ThisGanttDG.TaskIndent, ThisGantt.HeaderManager.Height);
+						ThisGanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
+						Rectangle rec = new Rectangle(ThisGanttDG.TaskIndent + (ThisGanttDG.ScrollOffsetX - m_XNextDGPage), 0, resBitmap.Width - ThisGanttDG.TaskIndent - (ThisGanttDG.ScrollOffsetX - m_XNextDGPage), resBitmap.Height);
 						using (resBitmap) return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
 					}
 					else
 					{
-						resBitmap = new Bitmap(APrintArea.Width, Gantt.HeaderManager.Height);
-						GanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
+						resBitmap = new Bitmap(APrintArea.Width, ThisGantt.HeaderManager.Height);
+						ThisGanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
 					}
 				}
 				return resBitmap;
@@ -405,60 +405,60 @@ namespace GanttPlugin
 		/// </summary>
 		private Bitmap GetPrintMainArea(int ACurrentPageIndex, Rectangle APrintArea)
 		{
-			Gantt Gantt = null;
-			GanttDataGrid GanttDG = null;
+			Gantt ThisGantt = null;
+			GanttDataGrid ThisGanttDG = null;
 			Bitmap resBitmap;
 			int delta;
 			Rectangle rec;
 			Rectangle rec2;
 			if (GanttDMoney.Visible)
 			{
-				Gantt = GanttDMoney;
-				GanttDG = GanttDGMoney;
+				ThisGantt = GanttDMoney;
+				ThisGanttDG = GanttDGMoney;
 			}
 			else
 			{
-				Gantt = GanttD;
-				GanttDG = this.GanttDG;
+				ThisGantt = GanttD;
+				ThisGanttDG = GanttDG;
 			}
 			resBitmap = null;
 			if (!m_DGPrinting)
 			{
 				// Height is capped at the content height so a short chart does not print blank
 				// space below it.
-				resBitmap = new Bitmap(APrintArea.Width, Math.Min(APrintArea.Height + Gantt.HeaderManager.Height, m_TotalHeight + Gantt.HeaderManager.Height));
-				Gantt.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
-				rec = new Rectangle(0, Gantt.HeaderManager.Height + (Gantt.ScrollOffsetY - m_YNextDGPage), resBitmap.Width, resBitmap.Height - Gantt.HeaderManager.Height - (Gantt.ScrollOffsetY - m_YNextDGPage));
+				resBitmap = new Bitmap(APrintArea.Width, Math.Min(APrintArea.Height + ThisGantt.HeaderManager.Height, m_TotalHeight + ThisGantt.HeaderManager.Height));
+				ThisGantt.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
+				rec = new Rectangle(0, ThisGantt.HeaderManager.Height + (ThisGantt.ScrollOffsetY - m_YNextDGPage), resBitmap.Width, resBitmap.Height - ThisGantt.HeaderManager.Height - (ThisGantt.ScrollOffsetY - m_YNextDGPage));
 				using (resBitmap) return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
 			}
 			else
 			{
-				delta = Gantt.ScrollOffsetY - m_YNextDGPage;
-				if (GanttDG.ScrollOffsetX != 0)
+				delta = ThisGantt.ScrollOffsetY - m_YNextDGPage;
+				if (ThisGanttDG.ScrollOffsetX != 0)
 				{
 					if (delta != 0)
 					{
 						// When scrolled part-way, the bitmap is made tall enough to include rows
 						// above the offset before they are cropped away.
-						resBitmap = new Bitmap(APrintArea.Width + GanttDG.TaskIndent, m_TotalHeight + Gantt.ScrollOffsetY);
+						resBitmap = new Bitmap(APrintArea.Width + ThisGanttDG.TaskIndent, m_TotalHeight + ThisGantt.ScrollOffsetY);
 					}
-					else resBitmap = new Bitmap(APrintArea.Width + GanttDG.TaskIndent, Math.Min(APrintArea.Height + Gantt.HeaderManager.Height, m_TotalHeight + Gantt.HeaderManager.Height));
-					GanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
+					else resBitmap = new Bitmap(APrintArea.Width + ThisGanttDG.TaskIndent, Math.Min(APrintArea.Height + ThisGantt.HeaderManager.Height, m_TotalHeight + ThisGantt.HeaderManager.Height));
+					ThisGanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
 					// TaskIndent is the table's left indent. The crop skips the indent plus the
 					// horizontal distance already printed, so the next page starts where the
 					// previous one ended.
-					rec = new Rectangle(GanttDG.TaskIndent + (GanttDG.ScrollOffsetX - m_XNextDGPage), Gantt.HeaderManager.Height + delta, resBitmap.Width - GanttDG.TaskIndent - (GanttDG.ScrollOffsetX - m_XNextDGPage), resBitmap.Height - Gantt.HeaderManager.Height - delta);
+					rec = new Rectangle(ThisGanttDG.TaskIndent + (ThisGanttDG.ScrollOffsetX - m_XNextDGPage), ThisGantt.HeaderManager.Height + delta, resBitmap.Width - ThisGanttDG.TaskIndent - (ThisGanttDG.ScrollOffsetX - m_XNextDGPage), resBitmap.Height - ThisGantt.HeaderManager.Height - delta);
 					using (resBitmap) return resBitmap.Clone(rec, System.Drawing.Imaging.PixelFormat.Undefined);
 				}
 				else
 				{
 					if (delta != 0)
 					{
-						resBitmap = new Bitmap(APrintArea.Width, m_TotalHeight + Gantt.ScrollOffsetY);
+						resBitmap = new Bitmap(APrintArea.Width, m_TotalHeight + ThisGantt.ScrollOffsetY);
 					}
-					else resBitmap = new Bitmap(APrintArea.Width, Math.Min(APrintArea.Height + Gantt.HeaderManager.Height, m_TotalHeight + Gantt.HeaderManager.Height));
-					GanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
-					rec2 = new Rectangle(0, Gantt.HeaderManager.Height + delta, resBitmap.Width, resBitmap.Height - Gantt.HeaderManager.Height - delta);
+					else resBitmap = new Bitmap(APrintArea.Width, Math.Min(APrintArea.Height + ThisGantt.HeaderManager.Height, m_TotalHeight + ThisGantt.HeaderManager.Height));
+					ThisGanttDG.DrawToBitmap(resBitmap, new Rectangle(0, 0, resBitmap.Width, resBitmap.Height));
+					rec2 = new Rectangle(0, ThisGantt.HeaderManager.Height + delta, resBitmap.Width, resBitmap.Height - ThisGantt.HeaderManager.Height - delta);
 					using (resBitmap) return resBitmap.Clone(rec2, System.Drawing.Imaging.PixelFormat.Undefined);
 				}
 			}
@@ -471,53 +471,53 @@ namespace GanttPlugin
 		/// </summary>
 		private void PrepareDiagram(int ACurrentPageIndex, Rectangle APrintArea)
 		{
-			Gantt Gantt = null;
-			GanttDataGrid GanttDG = null;
+			Gantt ThisGantt = null;
+			GanttDataGrid ThisGanttDG = null;
 			DateTime startDate, endDate;
 			if (GanttDMoney.Visible)
 			{
-				Gantt = GanttDMoney;
-				GanttDG = GanttDGMoney;
+				ThisGantt = GanttDMoney;
+				ThisGanttDG = GanttDGMoney;
 			}
 			else
 			{
-				Gantt = GanttD;
-				GanttDG = this.GanttDG;
+				ThisGantt = GanttD;
+				ThisGanttDG = GanttDG;
 			}
 			if (ACurrentPageIndex == 0)
 			{
 				m_DGPrinting = false;
-				Gantt.Width = APrintArea.Width;
-				GanttDG.Width = APrintArea.Width + GanttDG.TaskIndent;
+				ThisGantt.Width = APrintArea.Width;
+				ThisGanttDG.Width = APrintArea.Width + ThisGanttDG.TaskIndent;
 				if (m_PrintParams.EverywhereHeaders)
 				{
-					Gantt.Height = APrintArea.Height;
-					GanttDG.Height = APrintArea.Height;
+					ThisGantt.Height = APrintArea.Height;
+					ThisGanttDG.Height = APrintArea.Height;
 				}
 				else
 				{
 					// When headers are not repeated, the header fits within the first page's
 					// height.
-					Gantt.Height = APrintArea.Height + Gantt.HeaderManager.Height;
-					GanttDG.Height = APrintArea.Height + Gantt.HeaderManager.Height;
+					ThisGantt.Height = APrintArea.Height + ThisGantt.HeaderManager.Height;
+					ThisGanttDG.Height = APrintArea.Height + ThisGantt.HeaderManager.Height;
 				}
-				GanttDG.ResetSelection();
-				Gantt.SelectNone();
+				ThisGanttDG.ResetSelection();
+				ThisGantt.SelectNone();
 				if (m_PrintParams.PrintAll)
 				{
-					Gantt.ScrollOffsetY = 0;
-					Gantt.ZoomToFit();
+					ThisGantt.ScrollOffsetY = 0;
+					ThisGantt.ZoomToFit();
 					if (m_PrintParams.StartDateRange.ToOADate() != 0 && m_PrintParams.EndDateRange.ToOADate() != 0)
 					{
 						startDate = new DateTime(m_PrintParams.StartDateRange.Year, m_PrintParams.StartDateRange.Month, m_PrintParams.StartDateRange.Day);
-						Gantt.StartDate = startDate;
+						ThisGantt.StartDate = startDate;
 						endDate = new DateTime(m_PrintParams.EndDateRange.Year, m_PrintParams.EndDateRange.Month, m_PrintParams.EndDateRange.Day);
-						Gantt.EndDate = endDate;
+						ThisGantt.EndDate = endDate;
 						m_OnePage = false;
 					}
 				}
-				m_XNextDGPage = GanttDG.ScrollOffsetX;
-				m_YNextDGPage = Gantt.ScrollOffsetY;
+				m_XNextDGPage = ThisGanttDG.ScrollOffsetX;
+				m_YNextDGPage = ThisGantt.ScrollOffsetY;
 			}
 		}
 
@@ -529,19 +529,19 @@ namespace GanttPlugin
 		/// </summary>
 		private bool NextGanttPage(int ACurrentPageIndex, Rectangle APrintArea)
 		{
-			Gantt Gantt = null;
-			GanttDataGrid GanttDG = null;
+			Gantt ThisGantt = null;
+			GanttDataGrid ThisGanttDG = null;
 			int YStart;
 			DateTime startSDiagr, endSDiagr, nstartSDiagr, nendSDiagr;
 			if (GanttDMoney.Visible)
 			{
-				Gantt = GanttDMoney;
-				GanttDG = GanttDGMoney;
+				ThisGantt = GanttDMoney;
+				ThisGanttDG = GanttDGMoney;
 			}
 			else
 			{
-				Gantt = GanttD;
-				GanttDG = this.GanttDG;
+				ThisGantt = GanttD;
+				ThisGanttDG = GanttDG;
 			}
 			if (!m_DGPrinting)
 			{
@@ -553,32 +553,32 @@ namespace GanttPlugin
 				}
 				else
 				{
-					YStart = Gantt.ScrollOffsetY;
-					m_YNextDGPage = GanttDG.ScrollOffsetY - m_PrintedAreaHeight;
-					Gantt.ScrollOffsetY -= m_PrintedAreaHeight;
+					YStart = ThisGantt.ScrollOffsetY;
+					m_YNextDGPage = ThisGanttDG.ScrollOffsetY - m_PrintedAreaHeight;
+					ThisGantt.ScrollOffsetY -= m_PrintedAreaHeight;
 					// If scrolling did not move the offset, the bottom was reached. The diagram is
 					// reset to the top and shifted right by one page width in dates.
-					if (YStart != Gantt.ScrollOffsetY)
+					if (YStart != ThisGantt.ScrollOffsetY)
 					{
 						return true;
 					}
 					else
 					{
-						Gantt.ScrollOffsetY = 0;
+						ThisGantt.ScrollOffsetY = 0;
 						m_YNextDGPage = 0;
-						startSDiagr = Gantt.x2Date(APrintArea.Width);
-						endSDiagr = Gantt.x2Date(APrintArea.Width + Gantt.Width);
+						startSDiagr = ThisGantt.x2Date(APrintArea.Width);
+						endSDiagr = ThisGantt.x2Date(APrintArea.Width + ThisGantt.Width);
 						nstartSDiagr = new DateTime(startSDiagr.Year, startSDiagr.Month, startSDiagr.Day);
-						Gantt.StartDate = nstartSDiagr;
+						ThisGantt.StartDate = nstartSDiagr;
 						nendSDiagr = new DateTime(endSDiagr.Year, endSDiagr.Month, endSDiagr.Day);
-						Gantt.EndDate = nendSDiagr;
-						if (Gantt.StartDate.ToOADate() < Gantt.MaxDate.ToOADate())
+						ThisGantt.EndDate = nendSDiagr;
+						if (ThisGantt.StartDate.ToOADate() < ThisGantt.MaxDate.ToOADate())
 						{
 							if (m_PrintParams.StartDateRange.ToOADate() != 0 && m_PrintParams.EndDateRange.ToOADate() != 0)
 							{
 								// With a user date range, paging across stops at the range end.
 								// m_OnePage can also suppress the step.
-								if (Gantt.StartDate.ToOADate() < m_PrintParams.EndDateRange.ToOADate() && !m_OnePage)
+								if (ThisGantt.StartDate.ToOADate() < m_PrintParams.EndDateRange.ToOADate() && !m_OnePage)
 								{
 									return true;
 								}
@@ -595,8 +595,8 @@ namespace GanttPlugin
 			{
 				if (m_PrintParams.PrintAll)
 				{
-					m_YNextDGPage = GanttDG.ScrollOffsetY - m_PrintedAreaHeight;
-					GanttDG.ScrollOffsetY -= m_PrintedAreaHeight;
+					m_YNextDGPage = ThisGanttDG.ScrollOffsetY - m_PrintedAreaHeight;
+					ThisGanttDG.ScrollOffsetY -= m_PrintedAreaHeight;
 					m_AllPrintedDGArea += m_PrintedAreaHeight;
 				}
 				// First switch from diagram to table. Both controls are reset to the top-left and
@@ -606,28 +606,28 @@ namespace GanttPlugin
 				{
 					m_AllPrintedDGArea = 0;
 					if (m_PrintParams.PrintAll)
-						GanttDG.ScrollOffsetY = 0;
-					m_YNextDGPage = GanttDG.ScrollOffsetY;
-					GanttDG.ScrollOffsetX = 0;
-					Gantt.Height = APrintArea.Height + Gantt.HeaderManager.Height + 100;
-					GanttDG.Height = APrintArea.Height + Gantt.HeaderManager.Height + 100;
+						ThisGanttDG.ScrollOffsetY = 0;
+					m_YNextDGPage = ThisGanttDG.ScrollOffsetY;
+					ThisGanttDG.ScrollOffsetX = 0;
+					ThisGantt.Height = APrintArea.Height + ThisGantt.HeaderManager.Height + 100;
+					ThisGanttDG.Height = APrintArea.Height + ThisGantt.HeaderManager.Height + 100;
 					m_DGPrinting = true;
 					return true;
 				}
 				// Keeps paging down while the printed table height stays below the content height.
 				// The 5-pixel slack avoids a nearly empty last page.
-				if ((m_AllPrintedDGArea <= m_TotalHeight - Gantt.HeaderManager.Height - 5) && m_PrintParams.PrintAll)
+				if ((m_AllPrintedDGArea <= m_TotalHeight - ThisGantt.HeaderManager.Height - 5) && m_PrintParams.PrintAll)
 				{
 					return true;
 				}
 				// Scroll offsets are negative, so -ScrollOffsetX is the width already passed.
 				// Horizontal table pages continue until the visible width reaches TotalWidth.
-				if ((GanttDG.TotalWidth() - GanttDG.Width > 0) && (-GanttDG.ScrollOffsetX < GanttDG.TotalWidth() - GanttDG.Width))
+				if ((ThisGanttDG.TotalWidth() - ThisGanttDG.Width > 0) && (-ThisGanttDG.ScrollOffsetX < ThisGanttDG.TotalWidth() - ThisGanttDG.Width))
 				{
-					GanttDG.ScrollOffsetY = 0;
+					ThisGanttDG.ScrollOffsetY = 0;
 					m_YNextDGPage = 0;
-					m_XNextDGPage = GanttDG.ScrollOffsetX - m_PrintedAreaWidth;
-					GanttDG.ScrollOffsetX -= m_PrintedAreaWidth;
+					m_XNextDGPage = ThisGanttDG.ScrollOffsetX - m_PrintedAreaWidth;
+					ThisGanttDG.ScrollOffsetX -= m_PrintedAreaWidth;
 					m_AllPrintedDGArea = 0;
 					return true;
 				}

@@ -462,7 +462,7 @@ namespace GanttPlugin
 				}
 			}
 		}
-		private void textBox1_TextChanged(object sender, EventArgs e)
+		private void tbFindText_TextChanged(object sender, EventArgs e)
 		{
 			if (m_InterfaceEvents != null && m_textFilterEnabled){
 				m_InterfaceEvents.OnFilterTextChanged(tbFindText.Text);

@@ -23,7 +23,7 @@ namespace GanttPlugin {
 		Point p1, p2;
 		AdjustableArrowCap bigArrow = new AdjustableArrowCap(5, 5);
         Point MDbClick = new Point(0, 0);
-        String AEditRelationFromAct = "", AEditRelationToAct = "";
+        String m_EditRelationFromAct = "", m_EditRelationToAct = "";
 
         BarFormatStyle mBFS;
 		IGanttInterfaceEvents m_InterfaceEvents;
@@ -620,25 +620,25 @@ namespace GanttPlugin {
 
         private void ganttDG_ItemUpdated(object sender, GanttItemEventArgs e)
         {
-            String AKey;
+            String ColumnKey;
             if (m_InterfaceEvents != null)
                 if (e.Item != null)
                 {
-                    AKey = m_EditColumn;
+                    ColumnKey = m_EditColumn;
                     // The grid's EndDate column is known to the host as PlanedFinish.
-                    if (AKey == "EndDate")
-                        AKey = "PlanedFinish";
+                    if (ColumnKey == "EndDate")
+                        ColumnKey = "PlanedFinish";
                     // Items without an "ind" key are neither synchronised nor reported.
                     if (e.Item.GetProperty("ind") != null)
                     {
                         // The money chart is updated before the host is told, so the host sees
                         // both charts already in step.
-                        SynchronizeMoneyDiagram(e.Item.GetProperty("ind").ToString(), GetGanttItemType(e.Item), AKey);
+                        SynchronizeMoneyDiagram(e.Item.GetProperty("ind").ToString(), GetGanttItemType(e.Item), ColumnKey);
                         m_InterfaceEvents.OnItemUpdated(e.Item.GetProperty("ind").ToString(),
-                            GetGanttItemType(e.Item), AKey);
+                            GetGanttItemType(e.Item), ColumnKey);
                         // A start edit is also reported as a PlanedFinish change, because moving
                         // the start can move the finish.
-                        if ((AKey == "StartDate") || (AKey == "StartTime"))
+                        if ((ColumnKey == "StartDate") || (ColumnKey == "StartTime"))
                             m_InterfaceEvents.OnItemUpdated(e.Item.GetProperty("ind").ToString(), GetGanttItemType(e.Item), "PlanedFinish");
                     }
                 }
