@@ -10,14 +10,8 @@ namespace GanttPlugin
 	using System.Windows.Forms;
 	using KS.Gantt;
 
-	#region Hydra Plugin
-
-	/// <summary>
-	/// Hydra Plugin implementation.
-	/// </summary>
 	public partial class HdrVPluginGantt : VisualPlugin, IGanttInterface, RemObjects.Hydra.CrossPlatform.IHYCrossPlatformInterface
 	{
-		#region SetWorkingHourInDayOfCalendar
 		/// <summary>
 		/// The cost chart gets the same change first. Only the schedule chart's result is returned,
 		/// so a failure on the cost chart alone is not reported.
@@ -27,9 +21,7 @@ namespace GanttPlugin
 			SetWorkingHourInDayOfCalendarG(GanttDMoney, ACalIndex, ADayOfWeek, AHourItem, AStartHour, AEndHour);
 			return SetWorkingHourInDayOfCalendarG(GanttD, ACalIndex, ADayOfWeek, AHourItem, AStartHour, AEndHour);
 		}
-		#endregion
 
-		#region GetTaskCalendar
 		public string GetTaskCalendar(string ATaskKey)
 		{
 			GanttItem ganttItem = GetItemByID(GanttD, ATaskKey);
@@ -43,9 +35,7 @@ namespace GanttPlugin
 			}
 			return "";
 		}
-		#endregion
 
-		#region SetTaskCalendar
 		public void SetTaskCalendar(string ATaskKey, int ACalIndex)
 		{
 			// The one index is used in both charts' calendar lists, so it must be valid in each of
@@ -66,9 +56,7 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region SetTaskCalendarColumnValue
 		/// <summary>
 		/// This finds the calendar by its display name and sets it on the task in both charts. It
 		/// stores both the calendar key and the index as the "Calendar" property. An unknown name
@@ -109,9 +97,7 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region RefreshResource
 		/// <summary>
 		/// The resource is looked up in whichever chart is visible, and the cost chart takes
 		/// priority. An unknown key does nothing.
@@ -147,9 +133,7 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region SetResourceCalendarColumnValue
 		public void SetResourceCalendarColumnValue(string AResourceKey, string ACalendarName)
 		{
 			// This only changes the schedule chart's resource. The cost chart has its own method
@@ -178,9 +162,7 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region SetResourceCalendarColumnValue
 		public void SetResourceCalendarColumnValueMoney(string AResourceKey, string ACalendarName)
 		{
 			ResourceItem resource = GetResourceByID(GanttDMoney, AResourceKey);
@@ -207,9 +189,7 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region GetResourceCalendar
 		/// <summary>
 		/// Returns "" when the resource is unknown or has no calendar, so callers cannot tell these
 		/// cases from a calendar with an empty name.
@@ -224,23 +204,17 @@ namespace GanttPlugin
 			}
 			return "";
 		}
-		#endregion
 
-		#region GetResourceCalendar
 		public string GetResourceCalendar(string AResourceKey)
 		{
 			return GetResourceCalendarG(GanttD, AResourceKey);
 		}
-		#endregion
 
-		#region GetResourceCalendarMoney
 		public string GetResourceCalendarMoney(string AResourceKey)
 		{
 			return GetResourceCalendarG(GanttDMoney, AResourceKey);
 		}
-		#endregion
 
-		#region SetResourceCalendarG
 		/// <summary>
 		/// An index outside the chart's calendar list, or an unknown key, is silently ignored.
 		/// </summary>
@@ -255,23 +229,17 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region SetResourceCalendar
 		public void SetResourceCalendar(string AResourceKey, int ACalIndex)
 		{
 			SetResourceCalendarG(GanttD, AResourceKey, ACalIndex);
 		}
-		#endregion
 
-		#region SetResourceCalendarMoney
 		public void SetResourceCalendarMoney(string AResourceKey, int ACalIndex)
 		{
 			SetResourceCalendarG(GanttDMoney, AResourceKey, ACalIndex);
 		}
-		#endregion
 
-		#region UpdateSplitterPanels
 		/// <summary>
 		/// The grid fills the space left of the splitter and the chart fills the space to its
 		/// right, both at the full panel height. The cost grid and chart are always laid out, even
@@ -313,9 +281,7 @@ namespace GanttPlugin
 				lbDiagramBottomMessage.Width = GanttD.Width;
 			}
 		}
-		#endregion
 
-		#region panelGantt_Resize
 		/// <summary>
 		/// The splitter always spans the full height. Its resize handler then lays out the panes
 		/// again.
@@ -325,34 +291,24 @@ namespace GanttPlugin
 			panelSplitter.Top = 0;
 			panelSplitter.Height = panelGantt.Height;
 		}
-		#endregion
 
-		#region panelSplitter_MouseEnter
 		private void panelSplitter_MouseEnter(object sender, EventArgs e)
 		{
 		}
-		#endregion
 
-		#region panelSplitter_MouseLeave
 		private void panelSplitter_MouseLeave(object sender, EventArgs e)
 		{
 		}
-		#endregion
 
-		#region panelSplitter_Resize
 		private void panelSplitter_Resize(object sender, EventArgs e)
 		{
 			UpdateSplitterPanels();
 		}
-		#endregion
 
-		#region panelSplitter_SizeChanged
 		private void panelSplitter_SizeChanged(object sender, EventArgs e)
 		{
 		}
-		#endregion
 
-		#region panelSplitter_LocationChanged
 		/// <summary>
 		/// The splitter is kept at least 100 px from each edge, but only when the panel is wide
 		/// enough for both margins. For example, with a panel 500 px wide and a splitter 6 px wide,
@@ -369,16 +325,12 @@ namespace GanttPlugin
 			}
 			UpdateSplitterPanels();
 		}
-		#endregion
 
-		#region panelSplitter_MouseDown
 		private void panelSplitter_MouseDown(object sender, MouseEventArgs e)
 		{
 			m_panelSplitterMove = true;
 		}
-		#endregion
 
-		#region panelSplitter_MouseMove
 		private void panelSplitter_MouseMove(object sender, MouseEventArgs e)
 		{
 			// e.X is relative to the splitter, so moving by e.X - Width/2 keeps the cursor at its
@@ -409,18 +361,14 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region SetSplitterImage
 		public void SetSplitterImage(int AhBitmap, bool Transparent)
 		{
 			Bitmap Lim = Bitmap.FromHbitmap((IntPtr)AhBitmap);
 			if (Transparent) Lim.MakeTransparent();
 			panelSplitter.BackgroundImage = Lim;
 		}
-		#endregion
 
-		#region tbFindText_KeyDown
 		/// <summary>
 		/// Up and Down in the search box pass focus to the grid, so the arrow keys can start moving
 		/// through rows.
@@ -432,9 +380,7 @@ namespace GanttPlugin
 				GanttDG.Focus();
 			}
 		}
-		#endregion
 
-		#region HandleGanttDGKeyDown
 		/// <summary>
 		/// This keeps the grid's selected cell and the chart's selected item on the same row. It is
 		/// called with either the schedule pair or the cost pair.
@@ -617,16 +563,12 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region GanttDG_KeyDown
 		private void GanttDG_KeyDown(object sender, KeyEventArgs e)
 		{
 			HandleGanttDGKeyDown(GanttDG, GanttD, e);
 		}
-		#endregion
 
-		#region GanttDG_Resize
 		/// <summary>
 		/// The "Text" column is widened to fill the grid, leaving 30 px spare. For example, with a
 		/// grid 600 px wide and visible columns totalling 450 px, Text grows by 120. It is never
@@ -651,16 +593,12 @@ namespace GanttPlugin
 				column.Width = column.Width + (GanttDG.Width - totalWidth - 30);
 			}
 		}
-		#endregion
 
-		#region GanttDGMoney_KeyDown
 		private void GanttDGMoney_KeyDown(object sender, KeyEventArgs e)
 		{
 			HandleGanttDGKeyDown(GanttDGMoney, GanttDMoney, e);
 		}
-		#endregion
 
-		#region HandleItemDateTimeChangedMoney
 		/// <summary>
 		/// Dates of selected tasks moved or resized on the cost chart are copied to the schedule
 		/// chart task with the same "ind" key. Items without "ind", and items that are not tasks,
@@ -693,23 +631,17 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region GanttDMoney_ItemsMoved
 		private void GanttDMoney_ItemsMoved(object sender, EventArgs e)
 		{
 			HandleItemDateTimeChangedMoney();
 		}
-		#endregion
 
-		#region GanttDMoney_ItemsResized
 		private void GanttDMoney_ItemsResized(object sender, EventArgs e)
 		{
 			HandleItemDateTimeChangedMoney();
 		}
-		#endregion
 
-		#region AddResourceMoney
 		public void AddResourceMoney(string AResourceName, double AStartDate, double AEndDate, string AKey)
 		{
 			ResourceItem resource = new ResourceItem();
@@ -724,7 +656,6 @@ namespace GanttPlugin
 
 			GanttDMoney.AddResource(resource);
 		}
-		#endregion
 
 		private void GanttDGMoney_BeforeEdit(object sender, GanttItemCancelEventArgs e)
 		{
@@ -746,7 +677,6 @@ namespace GanttPlugin
 			}
 		}
 
-		#region GanttDGMoney_UpdatingItem
 		/// <summary>
 		/// The update is cancelled when no host is attached or the item has no "ind" key. Otherwise
 		/// the host decides, and it gets the editor's text, or "" when there is no editor.
@@ -769,9 +699,7 @@ namespace GanttPlugin
 			else
 				e.Cancel = true;
 		}
-		#endregion
 
-		#region GanttDGMoney_ItemUpdated
 		private void GanttDGMoney_ItemUpdated(object sender, GanttItemEventArgs e)
 		{
 			if (m_InterfaceEvents != null && e.Item != null)
@@ -786,9 +714,7 @@ namespace GanttPlugin
 				}
 			}
 		}
-		#endregion
 
-		#region SetResourceCostPerHourG
 		/// <summary>
 		/// An unknown key is ignored and no rate is set.
 		/// </summary>
@@ -800,7 +726,5 @@ namespace GanttPlugin
 				resource.CostPerHour = ACostPerHour;
 			}
 		}
-		#endregion
 	}
-	#endregion
 }

@@ -11,8 +11,6 @@ namespace GanttPlugin
 {
 	public partial class HdrVPluginGantt : VisualPlugin,  IGanttInterface
 	{
-		#region Reload GREID events
-
 		/// <summary>
 		/// Rows outside 0..MaxRowIndex yield an empty string instead of an item lookup.
 		/// </summary>
@@ -22,10 +20,6 @@ namespace GanttPlugin
 				return GanttD.ItemByRowIndex(ARow).GetProperty("ind").ToString();
 			else return "";  
 		}
-		#endregion
-
-		#region EDIT RELATION
-
 
 		/// <summary>
 		/// The timer stops itself before the edit call, so one arming gives one edit. Both ends are
@@ -38,9 +32,7 @@ namespace GanttPlugin
 			m_EditRelationFromAct = "";
 			m_EditRelationToAct = "";
 		}
-		#endregion
 		
-		#region Length & width
 		/// <summary>
 		/// An unknown column key reads as width 0, and SetColumnWidth ignores it.
 		/// </summary>
@@ -70,8 +62,7 @@ namespace GanttPlugin
 			panelSplitter.Left = APos;
 			UpdateSplitterPanels();
 		}
-		#endregion
-		#region IS MAX ZOOM
+
 		public Boolean IsMaxZoom()
 		{
 			// Months between StartDate and EndDate, ignoring days: March 2020 to January 2021
@@ -85,22 +76,18 @@ namespace GanttPlugin
             // Under 22 pixels per month counts as max zoom.
             return barwidth < 22;
 		}
-		#endregion
-		#region enable zoom
+
 		public void EnableZoom(bool	AEnabled)
 		{
 			panelSplitter.Invalidate();
 			GanttD.AllowZoom = AEnabled;
 		}
-		#endregion
-		#region show weeks
+
 		public void ShowWeeks(bool ADo)
 		{
 			GanttD.ShowWeeks = ADo;
 			GanttD.Invalidate();
 		}
-		#endregion
-		#region Dispose
 
 		protected override void Dispose(bool disposing)
 		{
@@ -110,7 +97,6 @@ namespace GanttPlugin
 			}
 			base.Dispose(disposing);
 		}
-		#endregion
 
 		#region Component Designer generated code
 		

@@ -2,9 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using RemObjects.Hydra;
-using Microsoft.Win32;
-using System.Reflection;
-using System.Security.Permissions;
 using KS.Gantt;
 using System.Drawing.Drawing2D;
 
