@@ -364,9 +364,9 @@ namespace GanttPlugin
 
 		public void SetSplitterImage(int AhBitmap, bool Transparent)
 		{
-			Bitmap Lim = Bitmap.FromHbitmap((IntPtr)AhBitmap);
-			if (Transparent) Lim.MakeTransparent();
-			panelSplitter.BackgroundImage = Lim;
+			Bitmap LImage = Bitmap.FromHbitmap((IntPtr)AhBitmap);
+			if (Transparent) LImage.MakeTransparent();
+			panelSplitter.BackgroundImage = LImage;
 		}
 
 		/// <summary>

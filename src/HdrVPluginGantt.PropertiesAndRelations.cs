@@ -312,10 +312,10 @@ namespace GanttPlugin
         /// </summary>
         public int AddImage(int AhBitmap, bool Transparent)
         {
-            Bitmap Lim = Bitmap.FromHbitmap((IntPtr)AhBitmap);
+            Bitmap LImage = Bitmap.FromHbitmap((IntPtr)AhBitmap);
             // MakeTransparent without arguments uses the bitmap's default transparent colour.
-            if (Transparent) Lim.MakeTransparent();
-            imList.Images.Add(Lim);
+            if (Transparent) LImage.MakeTransparent();
+            imList.Images.Add(LImage);
             return imList.Images.Count - 1;
         }
 
