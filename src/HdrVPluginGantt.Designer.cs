@@ -67,12 +67,12 @@ namespace GanttPlugin
 		{
 			// Months between StartDate and EndDate, ignoring days: March 2020 to January 2021
 			// gives 1*12 + 1 - 3 = 10.
-			var YearRange = (GanttD.EndDate.Year - GanttD.StartDate.Year)*12 + GanttD.EndDate.Month - GanttD.StartDate.Month;
+			var MonthRange = (GanttD.EndDate.Year - GanttD.StartDate.Year)*12 + GanttD.EndDate.Month - GanttD.StartDate.Month;
 			double barwidth = 100;
 			// Integer division happens before the double assignment, so a width of 439 over 10
 			// months gives 43. A span of zero or fewer months keeps 100, which never counts as max
 			// zoom.
-			if (YearRange > 0) barwidth = GanttD.Width/YearRange;
+			if (MonthRange > 0) barwidth = GanttD.Width/MonthRange;
             // Under 22 pixels per month counts as max zoom.
             return barwidth < 22;
 		}
