@@ -219,13 +219,13 @@ namespace GanttPlugin
 				if (item is TaskItem)
 				{
 					TaskItem task = item as TaskItem;
-					// The task's own StartFinish links are tried first. The scan over the other tasks'
-					// FinishStart links to this task, which yields the linking task, runs only if
-					// none of them yields an ind.
+					// The task's own FinishStart links, which hold its predecessors, are tried first. The scan
+					// over the other tasks' StartFinish links to this task, which yields the linking task,
+					// runs only if none of them yields an ind.
 					if (task.Dependencies.Count > 0)
 						foreach (TaskRelation relation in task.Dependencies)
 						{
-							if (relation.TaskRelationType == TaskRelationTypes.StartFinish)
+							if (relation.TaskRelationType == TaskRelationTypes.FinishStart)
 								if (relation.Task != null)
 									if (relation.Task.GetProperty("ind") != null)
 										return relation.Task.GetProperty("ind") as string;
@@ -235,7 +235,7 @@ namespace GanttPlugin
 						if (ftask.Dependencies.Count > 0)
 							foreach (TaskRelation relation in ftask.Dependencies)
 							{
-								if (relation.TaskRelationType == TaskRelationTypes.FinishStart)
+								if (relation.TaskRelationType == TaskRelationTypes.StartFinish)
 									if (relation.Task == task)
 										if (ftask.GetProperty("ind") != null)
 											return ftask.GetProperty("ind") as string;
@@ -256,7 +256,7 @@ namespace GanttPlugin
 					if (task.Dependencies.Count > 0)
 						foreach (TaskRelation relation in task.Dependencies)
 						{
-							if (relation.TaskRelationType == TaskRelationTypes.FinishStart)
+							if (relation.TaskRelationType == TaskRelationTypes.StartFinish)
 								if (relation.Task != null)
 									if (relation.Task.GetProperty("ind") != null)
 										return relation.Task.GetProperty("ind") as string;
@@ -265,7 +265,7 @@ namespace GanttPlugin
 						if (ftask.Dependencies.Count > 0)
 							foreach (TaskRelation relation in ftask.Dependencies)
 							{
-								if (relation.TaskRelationType == TaskRelationTypes.StartFinish)
+								if (relation.TaskRelationType == TaskRelationTypes.FinishStart)
 									if (relation.Task == task)
 										if (ftask.GetProperty("ind") != null)
 											return ftask.GetProperty("ind") as string;

@@ -51,12 +51,12 @@ namespace GanttPlugin.Tests
                 string from; int type; bool soft;
                 Assert.True(g.GetRelationTaskParamsByIndex("b", 0, out from, out type, out soft));
                 Assert.Equal(Tuple.Create("a", 3, false), Tuple.Create(from, type, soft));
-                // A task's own links give the linked task, other tasks' links to it the linking task, other links nothing.
+                // Finish-start a -> b puts a before b; start-finish c -> d (d ends when c starts) puts d before c.
                 Add(host, "c", 0, 2);
                 Add(host, "d", 3, 4);
                 g.CreateRelation("c", "d", 1);
-                Assert.Equal(new[] { "a", "b", "c", "" }, new[] { g.GetTaskNext("b"), g.GetTaskPrev("a"), g.GetTaskPrev("d"), g.GetTaskNext("a") });
-                Assert.Equal(new[] { "d", "" }, new[] { g.GetTaskNext("c"), g.GetTaskPrev("c") });
+                Assert.Equal(new[] { "a", "b", "", "" }, new[] { g.GetTaskPrev("b"), g.GetTaskNext("a"), g.GetTaskPrev("a"), g.GetTaskNext("b") });
+                Assert.Equal(new[] { "d", "c", "", "" }, new[] { g.GetTaskPrev("c"), g.GetTaskNext("d"), g.GetTaskPrev("d"), g.GetTaskNext("c") });
                 Assert.Same(Task(host.MoneyChart, "a"), Task(host.MoneyChart, "b").Dependencies.Single().Task);
             }
         }
